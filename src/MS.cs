@@ -1,0 +1,4 @@
+/// <summary>
+/// Holds nothing beyond Masters.
+/// </summary>
+public class MS : Masters{}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ToggleOpenList : MonoBehaviour {
+	public GameObject[] ToggleList;
+
+	public void Open(GameObject Target) {
+		foreach (GameObject g in ToggleList) {
+			g.SetActive (g == Target);
+		}
+	}
+}
