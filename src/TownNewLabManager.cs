@@ -288,7 +288,7 @@ public class TownNewLabManager : MonoBehaviour
         var price = Masters.Values.RemodelResetCost;
         if(UserData.EnableFreeLab())
         {
-            price = 0d;
+            price = 0;
         }
         UserData.SetTempPayingSoulstone(-price);
         LblHeaderSoulstone.SetValues();

@@ -1,0 +1,56 @@
+// Prints what the screen shows: the scene, every visible label (changed ones after a tap), the
+// URLs opened and the new log lines.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host {
+	public class ScreenPrinter {
+		readonly TextWriter Out;
+		Dictionary<string, string> Shown = new Dictionary<string, string>();
+		string Scene = string.Empty;
+		int LogSeen, UrlSeen;
+
+		public ScreenPrinter(TextWriter output) { Out = output; }
+
+		public static string PathOf(Transform t) {
+			var names = new List<string>();
+			for (; t != null; t = t.parent) names.Insert(0, t.gameObject.name);
+			return string.Join("/", names);
+		}
+
+		/// Every active, non-empty label, keyed by its object path.
+		public static Dictionary<string, string> Visible() {
+			var now = new Dictionary<string, string>();
+			foreach (var go in Engine.AllObjects()) {
+				if (!go.activeInHierarchy) continue;
+				var lbl = go.GetComponent<UnityEngine.UI.Text>();
+				if (lbl == null || !lbl.enabled || string.IsNullOrEmpty(lbl.text)) continue;
+				var key = PathOf(go.transform);
+				var k = key; var n = 2;
+				while (now.ContainsKey(k)) k = key + "#" + n++;
+				now[k] = lbl.text.Replace("\n", "\\n");
+			}
+			return now;
+		}
+
+		public void Print() { Show(false); }
+		public void PrintAll() { Show(true); }
+
+		void Show(bool all) {
+			var scene = SceneManager.GetActiveScene().name;
+			if (scene != Scene || all) Out.WriteLine("[scene " + scene + "]");
+			Scene = scene;
+			var now = Visible();
+			foreach (var kv in now)
+				if (all || !Shown.TryGetValue(kv.Key, out var old) || old != kv.Value) Out.WriteLine("  " + kv.Key + ": " + kv.Value);
+			if (!all) foreach (var gone in Shown.Keys.Where(k => !now.ContainsKey(k))) Out.WriteLine("  - " + gone);
+			Shown = now;
+			for (; UrlSeen < Engine.OpenedUrls.Count; UrlSeen++) Out.WriteLine("  url: " + Engine.OpenedUrls[UrlSeen]);
+			for (; LogSeen < Engine.Log.Count; LogSeen++) Out.WriteLine("  log: " + Engine.Log[LogSeen]);
+			Out.Flush();
+		}
+	}
+}
