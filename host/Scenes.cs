@@ -11,10 +11,15 @@ namespace Host {
 		public static void Register() {
 			Engine.RegisterScene("init", BuildInit);
 			Engine.RegisterScene("title", BuildTitle);
+			Engine.RegisterScene("town", BuildTown);
+			RegisterMain();
 		}
 
+		/// The main scene (a run), built by its own file.
+		static partial void RegisterMain();
+
 		/// The master tables that Masters loads from bundle "master", as the scene lists them.
-		public static readonly string[] MasterNames = { };
+		public static readonly string[] MasterNames = { "job", "mission", "season" };
 
 		static readonly List<GameObject> Roots = new List<GameObject>();
 
@@ -60,6 +65,9 @@ namespace Host {
 			Hide(Child<DialogManager>(canvas), "GOPanel");
 			Hide(Child<FadeManager>(canvas), "ImgFade");
 			Child<EscKeyManager>(canvas);
+			Hide(Child<PrefabDialogManager>(canvas), "GOPanel");
+			Hide(Child<ToastManager>(canvas), "GOPanel");
+			Hide(Child<UntouchableManager>(canvas), "GOTarget");
 
 			Root<ControllerInit>();
 			Activate();
@@ -71,5 +79,72 @@ namespace Host {
 			Hide(title, "GOHiddenReporter", "GOUserID");
 			Activate();
 		}
+
+		/// The town's panels, as ControllerTown opens them: 0 characters, 1 menu, 2 stones, 3 amulet
+		/// and food, 4 creation, 5 dictionaries, 6 ranking, 7 options, 8 season, 9 labs, 10 adventure
+		/// log, 11 versus, 12 versus home, 13 missions and shops, 14 statistics.
+		public static readonly string[] TownPanels = {
+			"PanelCharas", "PanelMenu", "PanelStones", "PanelBuyItem", "PanelCreation", "PanelDict", "PanelRanking",
+			"PanelOption", "PanelSeason", "PanelLab", "PanelAdvLog", "PanelVersus", "PanelVersusHome", "PanelMission", "PanelStatistics",
+		};
+
+		/// ControllerTown's fields that sit in a panel.
+		static readonly Dictionary<string, int> TownFieldPanels = new Dictionary<string, int> {
+			{ "CharaList", 0 }, { "BtnUnityAds", 0 }, { "BtnSeasonEvent", 0 }, { "LblBtnSeasonEvent", 0 }, { "BtnVersus", 0 },
+			{ "LblCostBuyAmulet", 1 }, { "LblCostBuyFood", 1 },
+			{ "BuyInGameManager", 3 }, { "LblTitleBuyAmulet", 3 }, { "LblNameBuyAmulet", 3 }, { "ImgAmulet", 3 }, { "LblCooldownBuyAmulet", 3 }, { "LblBodyBuyAmulet", 3 },
+			{ "Creation", 4 }, { "LblTitleDict", 5 }, { "ListDicts", 5 }, { "RankList", 6 }, { "DDRankingJobs", 6 },
+			{ "PlaceForSeasonPrefab", 8 }, { "LblSeasonPoint", 8 }, { "MissionManager", 13 }, { "Statics", 14 },
+		};
+
+		static void BuildTown() {
+			var town = Root<ControllerTown>();
+			var panels = TownPanels.Select(n => { var p = new GameObject(n); p.transform.SetParent(town.Rotater.transform, false); p.SetActive(false); return p; }).ToArray();
+			town.Rotater.Panels = panels;
+			foreach (var kv in TownFieldPanels) {
+				var v = Get(town, kv.Key);
+				var t = v is GameObject go ? go.transform : ((Component)v).transform;
+				t.SetParent(panels[kv.Value].transform, false);
+			}
+			Hide(town, "GOGrandMenu", "GONewsList", "BtnExit");
+			Hide(town, "ReceiveDlg");
+			town.CharaList.RowPrefab = Prefab(typeof(GridSelectCharaRow), town.CharaList.transform);
+			Headers(town, LblHeaderSoulstone.LblType.SOULSTONE, LblHeaderSoulstone.LblType.FLAGOFDEATH,
+				LblHeaderSoulstone.LblType.GOLDSHARD, LblHeaderSoulstone.LblType.SEASON);
+			TownParts(town, panels);
+			Activate();
+		}
+
+		/// The header's labels, one a currency.
+		public static void Headers(Component parent, params LblHeaderSoulstone.LblType[] types) {
+			var header = new GameObject("Header");
+			header.transform.SetParent(parent.transform, false);
+			foreach (var t in types) {
+				var lbl = Make<LblHeaderSoulstone>(t.ToString(), header.transform);
+				lbl.ThisLblType = t;
+			}
+		}
+
+		/// Each area of the town adds its managers and row prefabs in its own file.
+		static void TownParts(ControllerTown town, GameObject[] panels) {
+			TownAccounts(town, panels);
+			TownEntry(town, panels);
+			TownActions(town, panels);
+			TownCreation(town, panels);
+			TownLabs(town, panels);
+			TownMissions(town, panels);
+			TownDicts(town, panels);
+			TownRanking(town, panels);
+			TownSmallParts(town, panels);
+		}
+		static partial void TownAccounts(ControllerTown town, GameObject[] panels);
+		static partial void TownEntry(ControllerTown town, GameObject[] panels);
+		static partial void TownActions(ControllerTown town, GameObject[] panels);
+		static partial void TownCreation(ControllerTown town, GameObject[] panels);
+		static partial void TownLabs(ControllerTown town, GameObject[] panels);
+		static partial void TownMissions(ControllerTown town, GameObject[] panels);
+		static partial void TownDicts(ControllerTown town, GameObject[] panels);
+		static partial void TownRanking(ControllerTown town, GameObject[] panels);
+		static partial void TownSmallParts(ControllerTown town, GameObject[] panels);
 	}
 }

@@ -36,6 +36,11 @@ namespace Host {
 			return now;
 		}
 
+		static string Short(string line) {
+			line = line.Replace("\n", "\\n");
+			return line.Length > 300 ? line.Substring(0, 300) + "..." : line;
+		}
+
 		public void Print() { Show(false); }
 		public void PrintAll() { Show(true); }
 
@@ -49,7 +54,7 @@ namespace Host {
 			if (!all) foreach (var gone in Shown.Keys.Where(k => !now.ContainsKey(k))) Out.WriteLine("  - " + gone);
 			Shown = now;
 			for (; UrlSeen < Engine.OpenedUrls.Count; UrlSeen++) Out.WriteLine("  url: " + Engine.OpenedUrls[UrlSeen]);
-			for (; LogSeen < Engine.Log.Count; LogSeen++) Out.WriteLine("  log: " + Engine.Log[LogSeen]);
+			for (; LogSeen < Engine.Log.Count; LogSeen++) Out.WriteLine("  log: " + Short(Engine.Log[LogSeen]));
 			Out.Flush();
 		}
 	}
