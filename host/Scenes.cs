@@ -19,7 +19,9 @@ namespace Host {
 		static partial void RegisterMain();
 
 		/// The master tables that Masters loads from bundle "master", as the scene lists them.
-		public static readonly string[] MasterNames = { "job", "mission", "season" };
+		public static readonly string[] MasterNames = {
+			"adsgift", "dungeon", "effect", "enemy", "food", "job", "lab", "legendarm", "mission", "roomstate", "season", "shopitem", "skill", "spreadcurse",
+		};
 
 		static readonly List<GameObject> Roots = new List<GameObject>();
 
