@@ -79,6 +79,7 @@ namespace Host {
 			var title = Root<ControllerTitle>();
 			Fsms.Title(title.ThisFsm);
 			Hide(title, "GOHiddenReporter", "GOUserID");
+			TitleAccounts(title);
 			Activate();
 		}
 

@@ -11,7 +11,7 @@ namespace Host {
 		readonly TextWriter Out;
 		Dictionary<string, string> Shown = new Dictionary<string, string>();
 		string Scene = string.Empty;
-		int LogSeen, UrlSeen;
+		int LogSeen, UrlSeen, NoticeSeen;
 
 		public ScreenPrinter(TextWriter output) { Out = output; }
 
@@ -21,19 +21,32 @@ namespace Host {
 			return string.Join("/", names);
 		}
 
-		/// Every active, non-empty label, keyed by its object path.
+		/// Every open panel and every active, non-empty label, keyed by its object path.
 		public static Dictionary<string, string> Visible() {
 			var now = new Dictionary<string, string>();
 			foreach (var go in Engine.AllObjects()) {
 				if (!go.activeInHierarchy) continue;
+				// An open dialog or panel shows even before its labels have text.
+				if (go.name.StartsWith("GOPanel") || go.name.StartsWith("Panel")) now[PathOf(go.transform)] = "(open)";
 				var lbl = go.GetComponent<UnityEngine.UI.Text>();
-				if (lbl == null || !lbl.enabled || string.IsNullOrEmpty(lbl.text)) continue;
+				var text = lbl != null && lbl.enabled ? lbl.text : ValueOf(go);
+				if (string.IsNullOrEmpty(text)) continue;
 				var key = PathOf(go.transform);
 				var k = key; var n = 2;
 				while (now.ContainsKey(k)) k = key + "#" + n++;
-				now[k] = lbl.text.Replace("\n", "\\n");
+				now[k] = text.Replace("\n", "\\n");
 			}
 			return now;
+		}
+
+		/// What a toggle, slider or input field shows.
+		static string ValueOf(GameObject go) {
+			var tg = go.GetComponent<UnityEngine.UI.Toggle>();
+			if (tg != null) return tg.isOn ? "[x]" : "[ ]";
+			var sl = go.GetComponent<UnityEngine.UI.Slider>();
+			if (sl != null) return sl.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
+			var ip = go.GetComponent<UnityEngine.UI.InputField>();
+			return ip != null ? ip.text : null;
 		}
 
 		static string Short(string line) {
@@ -54,6 +67,10 @@ namespace Host {
 			if (!all) foreach (var gone in Shown.Keys.Where(k => !now.ContainsKey(k))) Out.WriteLine("  - " + gone);
 			Shown = now;
 			for (; UrlSeen < Engine.OpenedUrls.Count; UrlSeen++) Out.WriteLine("  url: " + Engine.OpenedUrls[UrlSeen]);
+			// Local notifications the game has scheduled with the device.
+			var notices = NotificationManager.Scheduled;
+			if (notices.Count < NoticeSeen) { Out.WriteLine("  notices cleared"); NoticeSeen = 0; }
+			for (; NoticeSeen < notices.Count; NoticeSeen++) Out.WriteLine("  notice in " + notices[NoticeSeen].DelaySeconds + "s: " + notices[NoticeSeen].Title + ": " + notices[NoticeSeen].Body);
 			for (; LogSeen < Engine.Log.Count; LogSeen++) Out.WriteLine("  log: " + Short(Engine.Log[LogSeen]));
 			Out.Flush();
 		}

@@ -18,7 +18,7 @@ namespace Host {
 			var rest = words.Length > 1 ? words[1].Trim() : string.Empty;
 			switch (verb) {
 			case "screen": screen.PrintAll(); return;
-			case "wait": Wait(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)); return;
+			case "wait": Wait(float.Parse(rest.Split(" ")[0], System.Globalization.CultureInfo.InvariantCulture)); return;
 			case "pause": Engine.Pause(true); return;
 			case "resume": Engine.Pause(false); return;
 			case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest)); return;
@@ -49,12 +49,16 @@ namespace Host {
 		}
 
 		/// The live component whose class is named typeName, an active one first.
+		/// "Type#3" is the third active one (a list's third row), counted as the screen numbers labels.
 		public static Component Find(string typeName) {
 			Component found = null;
+			var hash = typeName.IndexOf('#');
+			var nth = hash < 0 ? 1 : int.Parse(typeName.Substring(hash + 1));
+			if (hash >= 0) typeName = typeName.Substring(0, hash);
 			foreach (var go in Engine.AllObjects()) {
 				foreach (var c in go.GetComponents<Component>()) {
 					if (c == null || c.GetType().Name != typeName) continue;
-					if (go.activeInHierarchy) return c;
+					if (go.activeInHierarchy && --nth == 0) return c;
 					if (found == null) found = c;
 				}
 			}
@@ -95,7 +99,7 @@ namespace Host {
 			if (t == typeof(string)) return s;
 			if (t.IsEnum) return Enum.Parse(t, s);
 			if (typeof(Component).IsAssignableFrom(t)) return Find(s);
-			if (t == typeof(GameObject)) return Find(s).gameObject;
+			if (t == typeof(GameObject)) return GameObject.Find(s) ?? Find(s).gameObject;
 			return System.Convert.ChangeType(s, t, System.Globalization.CultureInfo.InvariantCulture);
 		}
 	}

@@ -4,6 +4,10 @@
 public class CharaAnalyticsListManager : GridPanelBase
 {
 	public void SetList() {
-		throw new System.NotImplementedException("Dictionaries and statistics");
+		var list = new System.Collections.Generic.List<GridCharaAnalyticsRow.RowDataJob>();
+		foreach (var job in Masters.GetAll("job")) {
+			list.Add(new GridCharaAnalyticsRow.RowDataJob() { jobid = job.ID });
+		}
+		SetData(list);
 	}
 }

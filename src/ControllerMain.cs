@@ -53,8 +53,12 @@ public class ControllerMain : Singleton<ControllerMain>
 		return L.CL(dungeon.DispName, dungeon.EffectTextColor);
 	}
 
+	/// <summary>
+	/// The score category of a ranking: a job ID, "Versus-Result" or "Season-<id>" after the total
+	/// ranking's key ("Score-v1.0.0-JOB00001").
+	/// </summary>
 	public static string JobRankingKey(string key) {
-		throw new System.NotImplementedException("Ranking lists and the versus screens");
+		return DeployManager.Values.ScoreKey + "-" + key;
 	}
 
 	public void SetHeaderValue() {

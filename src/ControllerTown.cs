@@ -175,11 +175,8 @@ public class ControllerTown : Singleton<ControllerTown> {
     /// プレゼントを開きます
     /// </summary>
     void OpenGifts() {
-        // TakeGift is cleared here and set again when a gift or mission reward is granted.
-        // AfterAllTownInit reads it to decide whether one server upload is needed for the whole
-        // entry sequence.
-        TakeGift = false;
-
+        // TakeGift is set when a gift or mission reward is granted. AfterAllTownInit reads it
+        // to decide whether one server upload is needed for the whole entry sequence.
         if (UserData.FreeVal("ChallengedCount") <= 0) {
             OpenMissionRewards();
             return;
@@ -259,7 +256,7 @@ public class ControllerTown : Singleton<ControllerTown> {
                 }
             });
         }
-        else ReceiveSeasonRewardsByAuto();
+        ReceiveSeasonRewardsByAuto();
     }
 
     public void ReceiveSeasonRewardsByAuto() {
@@ -336,7 +333,7 @@ public class ControllerTown : Singleton<ControllerTown> {
                             //表示内容を更新
                             LblHeaderSoulstone.SetValues();
 
-                            UserData.SetPossDate("OpenAds", DeployManager.ServerTime.AddMinutes(Masters.Values.UnityAdsReloadSec));
+                            UserData.SetPossDate("OpenAds", DeployManager.ServerTime.AddSeconds(Masters.Values.UnityAdsReloadSec));
                             UserData.SaveDataImmediately();
 
                             SetVisibleUnityAds();
@@ -413,7 +410,7 @@ public class ControllerTown : Singleton<ControllerTown> {
 
         GameServerHelper.PostLog("BonusChest", gift.ID);
 
-        UserData.SetPossDate("OpenAds", DeployManager.ServerTime.AddMinutes(Masters.Values.UnityAdsReloadSec));
+        UserData.SetPossDate("OpenAds", DeployManager.ServerTime.AddSeconds(Masters.Values.UnityAdsReloadSec));
         UserData.SaveDataImmediately();
 
         SetVisibleUnityAds();

@@ -127,6 +127,7 @@ public class DeployManager : Singleton<DeployManager>
 
 	void Awake()
     {
+		Values = DefaultValues;
 		SetLang();
         DontDestroyOnLoad (GOReporter);
     }

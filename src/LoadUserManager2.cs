@@ -26,6 +26,7 @@ public class LoadUserManager2 : Singleton<LoadUserManager2> {
 		ThisFsm.Fsm.Event ("DoInit");
 	}
 	public void StartTitle(){
+		SuccessLoadCurrent = true;
 		ThisFsm.Fsm.Event ("DoTitle");
 	}
 	/// <summary>

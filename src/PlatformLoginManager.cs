@@ -113,7 +113,7 @@ public class PlatformLoginManager : Singleton<PlatformLoginManager> {
 				
 				// The row already names this device's account, so only the flag is set and nothing
 				// is restored.
-				if(puid == LoadUserManager2.LoginID())
+				if(puid == UserData.UserID)
 				{ // same session
 					UserData.DoEnablePlatformLogin();
 					DialogManager.OpenDialog(L.S("TEXT_ALERT_FINISH_LOGIN"), L.S("WORD_CLOSE"));

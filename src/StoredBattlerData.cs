@@ -25,6 +25,9 @@ public class StoredBattlerData : StoredData
 	public List<StoredEquipData> Equips = new List<StoredEquipData> ();
 	public List<StoredStateData> TempParamList = new List<StoredStateData> ();
 	public List<StoredStateData> CurrentParamList = new List<StoredStateData> ();
+	// The equips' states merged by ParamKey, and the lasting params (food, remodels, AddFoodParam).
+	public List<StoredStateData> EquipParamList = new List<StoredStateData> ();
+	public List<StoredStateData> FoodParamList = new List<StoredStateData> ();
 
 	UnityEvent _OnChangeScout;
 
@@ -80,25 +83,281 @@ public class StoredBattlerData : StoredData
 		TempParamList.RemoveAll (t => t.ParamKey == key);
 	}
 
-	const string RUN = "A run in the main scene: rooms, events and battles, to victory, defeat or escape";
+	/// <summary>
+	/// Params for the whole run (food, rewards), and the params of the equips (SetEquipParamList).
+	/// </summary>
+	public List<StoredStateData> BaseParamList = new List<StoredStateData> ();
+	public List<StoredStateData> EquipParamList = new List<StoredStateData> ();
 
-	public static double LevelRatedValue (double baseValue, int level) { throw new System.NotImplementedException (RUN); }
-	public double NeedExpNext () { throw new System.NotImplementedException (RUN); }
-	public double MyShield () { throw new System.NotImplementedException (RUN); }
-	public void HealHP (double val) { throw new System.NotImplementedException (RUN); }
-	public void UseSkill (StoredUsingSkillData skill) { throw new System.NotImplementedException (RUN); }
-	public void CantUseAnySkill () { throw new System.NotImplementedException (RUN); }
-	public bool UseTurnCurrent () { throw new System.NotImplementedException (RUN); }
-	public double GetParamValue (string key) { throw new System.NotImplementedException (RUN); }
-	public double PVal (string key) { throw new System.NotImplementedException (RUN); }
-	public bool HasP (string key) { throw new System.NotImplementedException (RUN); }
-	public bool HasParam (string key) { throw new System.NotImplementedException (RUN); }
-	public int PPowByLv (string key, int lv) { throw new System.NotImplementedException (RUN); }
-	public double GetSpreadCurseValue (string curseID) { throw new System.NotImplementedException (RUN); }
-	public void AddNewParam (string key, double value, int turn = 0, int option = 0, bool temp = false) { throw new System.NotImplementedException (RUN); }
-	public void AddFoodParam (string key, double value) { throw new System.NotImplementedException (RUN); }
-	public void SetCurrentParamList () { throw new System.NotImplementedException (RUN); }
-	public void SetEquipParamList () { throw new System.NotImplementedException (RUN); }
-	public void AddPopupVisual (string text, string sub) { throw new System.NotImplementedException (RUN); }
-	public BattlerVisualCore ThisVisual () { throw new System.NotImplementedException (RUN); }
+	/// <summary>
+	/// The skill being used now (UseTurnCurrent reads it); not saved.
+	/// </summary>
+	StoredUsingSkillData UsingSkill;
+
+	/// <summary>
+	/// 10% more a level above 1: a base of 30 is 30 at Lv1 and 60 at Lv11.
+	/// </summary>
+	public static double LevelRatedValue (double baseValue, int level)
+	{
+		return NumberHelper.Round (baseValue * (1 + (level - 1) * 0.1));
+	}
+
+	/// <summary>
+	/// Exp counts up over the run: 100 reaches Lv2, 300 Lv3, 600 Lv4.
+	/// </summary>
+	public double NeedExpNext ()
+	{
+		return 50 * Level * (Level + 1);
+	}
+
+	public double MyShield ()
+	{
+		return GetParamValue ("Shield");
+	}
+
+	public void HealHP (double val)
+	{
+		HP = System.Math.Min (MaxHP, HP + val);
+	}
+
+	/// <summary>
+	/// The escape skill (Version -99) ends the battle at once. Any other skill applies its effect
+	/// rows; a skill that uses the turn then lets the enemy act, and the player gets input again
+	/// unless one side fell (then the battle ends as a win or a defeat).
+	/// </summary>
+	public void UseSkill (StoredUsingSkillData skill)
+	{
+		if (skill.ThisSkill ().Version == -99) {
+			BattleManager.Instance.RunawayBattleScreen ();
+			return;
+		}
+		UsingSkill = skill;
+		AddPopupVisual (skill.DispName (), string.Empty);
+		foreach (var row in skill.GetCurrentSkillEffects ()) {
+			ApplyEffect (new SkillEffectData (row));
+		}
+		if (FreeSkill) {
+			FreeSkill = false;
+		} else {
+			skill.SetCooldown ();
+		}
+		if (skill.UseOnceOnly ()) {
+			Skills.Remove (skill);
+		}
+		var turn = UseTurnCurrent ();
+		UsingSkill = null;
+		ThisVisual ().SetVisualInstantly ();
+		Opponent ().ThisVisual ().SetVisualInstantly ();
+		if (BattleEnded ()) {
+			return;
+		}
+		if (IsEnemy) {
+			EndTurn (skill);
+		} else if (turn) {
+			TurnOver (skill);
+		} else {
+			ReopenInput ();
+		}
+	}
+
+	/// <summary>
+	/// Effect rows: Attack (Power, raised 10% a point of the Relate param and by IncPower %; the
+	/// shield takes it first), Heal, Shield, Gain (a param on the user for Turn turns), Add (the
+	/// same on the opponent).
+	/// </summary>
+	void ApplyEffect (SkillEffectData ef)
+	{
+		var power = ef.GetNumber ("Power");
+		var target = Opponent ();
+		switch (ef.GetString ("Type")) {
+		case "Attack":
+			var dmg = NumberHelper.Round (power * (10 + GetParamValue (ef.GetString ("Relate"))) / 10 * (100 + GetParamValue ("IncPower")) / 100);
+			var blocked = System.Math.Min (target.Shield, dmg);
+			target.Shield -= blocked;
+			target.HP = System.Math.Max (0, target.HP - (dmg - blocked));
+			target.AddPopupVisual (L.CL ("-" + (dmg - blocked), "F00"), blocked > 0 ? " (" + blocked + ")" : string.Empty);
+			break;
+		case "Heal":
+			HealHP (power);
+			AddPopupVisual (L.CL ("+" + power, "0F0"), string.Empty);
+			break;
+		case "Shield":
+			Shield += power;
+			break;
+		case "Gain":
+			AddNewParam (ef.GetString ("Effect"), power, (int)ef.GetNumber ("Turn"), 0, true);
+			break;
+		case "Add":
+			target.AddNewParam (ef.GetString ("Effect"), power, (int)ef.GetNumber ("Turn"), 0, true);
+			break;
+		}
+	}
+
+	bool BattleEnded ()
+	{
+		var player = IsEnemy ? Opponent () : this;
+		if (player.IsDead ()) {
+			BattleManager.Instance.DefeatAtBattle ();
+			return true;
+		}
+		if (player.Opponent ().IsDead ()) {
+			BattleManager.Instance.FinishBattleScreen ();
+			return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// The end of this battler's turn: its other skills cool down by one and its timed params run
+	/// down.
+	/// </summary>
+	void EndTurn (StoredUsingSkillData used)
+	{
+		Skills.Where (s => s != used && !s.ThisSkill ().CampItem).ToList ().ForEach (s => s.ReduceCooldown ());
+		TempParamList.RemoveAll (t => t.Turn > 0 && --t.Turn == 0);
+	}
+
+	/// <summary>
+	/// The player's turn is over: the enemy uses one of its usable skills, then input reopens.
+	/// </summary>
+	void TurnOver (StoredUsingSkillData used)
+	{
+		EndTurn (used);
+		var enemy = Opponent ();
+		var es = enemy.Skills.Where (s => s.CanUse ()).OrderBy (s => UnityEngine.Random.Range (0, 100)).FirstOrDefault ();
+		if (es != null) {
+			enemy.UseSkill (es);
+		} else {
+			enemy.EndTurn (null);
+		}
+		if (!IsDead () && !enemy.IsDead ()) {
+			ReopenInput ();
+		}
+	}
+
+	/// <summary>
+	/// Input opens again; a skill tapped while it was locked is used now.
+	/// </summary>
+	void ReopenInput ()
+	{
+		var bm = BattleManager.Instance;
+		bm.SkillList.UpdateList ();
+		ControllerMain.Instance.SetEnemyCooldowns ();
+		ControllerMain.CanOperate = true;
+		if (!HasUsableSkill ()) {
+			CantUseAnySkill ();
+			return;
+		}
+		var queued = ControllerMain.TempSelectedSkill;
+		if (queued != null) {
+			ControllerMain.TempSelectedSkill = null;
+			bm.OnClickSelectedSkill (queued);
+		}
+	}
+
+	/// <summary>
+	/// No skill is ready: the player passes the turn.
+	/// </summary>
+	public void CantUseAnySkill ()
+	{
+		AddPopupVisual (L.S ("WORD_POPUP_PASS"), string.Empty);
+		TurnOver (null);
+	}
+
+	/// <summary>
+	/// Whether the action now takes the turn (a skill without UseTurn, or with the Handy mod, does not).
+	/// </summary>
+	public bool UseTurnCurrent ()
+	{
+		return UsingSkill == null || (UsingSkill.ThisSkill ().UseTurn && UsingSkill.ModKey () != "Handy");
+	}
+
+	public double GetParamValue (string key)
+	{
+		return CurrentParamList.Concat (TempParamList).Where (p => p.ParamKey == key).Sum (p => p.value);
+	}
+
+	public double PVal (string key)
+	{
+		return GetParamValue (key);
+	}
+
+	public bool HasP (string key)
+	{
+		return GetParamValue (key) > 0;
+	}
+
+	public bool HasParam (string key)
+	{
+		return CurrentParamList.Concat (TempParamList).Any (p => p.ParamKey == key);
+	}
+
+	/// <summary>
+	/// The param's LevelPower for the tier its value reached (NeedLevel1/2), at least tier lv.
+	/// </summary>
+	public int PPowByLv (string key, int lv)
+	{
+		var e = ExMasterData.GetParamByKey (key);
+		var v = PVal (key);
+		var tier = System.Math.Max (lv, v >= e.NeedLevel2 ? 2 : v >= e.NeedLevel1 ? 1 : 0);
+		return tier == 2 ? e.LevelPower2 : tier == 1 ? e.LevelPower1 : e.LevelPower0;
+	}
+
+	/// <summary>
+	/// Spread curses lie on the floor, so both sides read the character's.
+	/// </summary>
+	public double GetSpreadCurseValue (string curseID)
+	{
+		return ControllerMain.CurrentChara.GetSpreadCurseValue (curseID);
+	}
+
+	/// <summary>
+	/// A param for the run, or with turns (or temp) a timed one in TempParamList.
+	/// </summary>
+	public void AddNewParam (string key, double value, int turn = 0, int option = 0, bool temp = false)
+	{
+		var e = ExMasterData.GetParamByKey (key);
+		var s = new StoredStateData () { EffectID = e != null ? e.ID : string.Empty, ParamKey = key, value = value, Turn = turn };
+		if (temp || turn > 0) {
+			TempParamList.Add (s);
+		} else {
+			BaseParamList.Add (s);
+		}
+	}
+
+	public void AddFoodParam (string key, double value)
+	{
+		AddNewParam (key, value);
+	}
+
+	/// <summary>
+	/// The run's and the equips' params; MaxHP is the job's (or enemy's) HP rated by level plus
+	/// the HP params.
+	/// </summary>
+	public void SetCurrentParamList ()
+	{
+		CurrentParamList = BaseParamList.Concat (EquipParamList).ToList ();
+		var m = IsEnemy && ThisEnemy () != null ? ThisEnemy () : Masters.GetByID (JobID);
+		MaxHP = LevelRatedValue (m.HP, Level) + GetParamValue ("HP");
+		HP = System.Math.Min (HP, MaxHP);
+	}
+
+	public void SetEquipParamList ()
+	{
+		EquipParamList = Equips.Where (e => e != null).SelectMany (e => e.States).ToList ();
+	}
+
+	/// <summary>
+	/// A popup line over the battler (it goes away by itself).
+	/// </summary>
+	public void AddPopupVisual (string text, string sub)
+	{
+		var v = ThisVisual ();
+		GOHelper.AddLoadedUI (v.PopupPrefab, v.PopupTarget).GetComponent<GridPopupRow> ().SetData (text + sub, null);
+	}
+
+	public BattlerVisualCore ThisVisual ()
+	{
+		return IsEnemy ? BattleManager.Instance.EnemyBattlerVisual : BattleManager.Instance.PlayerBattlerVisual;
+	}
 }

@@ -7,6 +7,8 @@ public class StoredStateData : StoredData
 	public string EffectID = string.Empty;
 	public string ParamKey = string.Empty;
 	public double value;
+	/// Turns left for a timed param (0: no limit).
+	public int Turn;
 
 	public StoredStateData () {}
 

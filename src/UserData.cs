@@ -217,9 +217,28 @@ public class UserData : Singleton<UserData>
 		GameServerHelper.PostStock (pos, t => AsyncManager.RunBoolReturn (OnEnd, t));
 	}
 
+	/// <summary>
+	/// Every section of UserID/UserPS from the stock table, made into the save of this device.
+	/// OnEnd gets false (and null) when the server fails or holds no section.
+	/// </summary>
 	public static void LoadServerAll (UnityAction<bool, StoredUserData2> OnEnd)
 	{
-		throw new System.NotImplementedException ("Accounts: transfer by ID and password, Play Games link and unlink, save to the web by hand");
+		var table = DeployManager.Values.StockServerStock;
+		var eps = new EPDataForGetStock ();
+		foreach (var k in SECTIONS) {
+			eps.AddGet (table, S.F ("{0}:{1}:{2}", UserID, k, UserPS));
+		}
+		GameServerHelper.GetStock (eps, (t, res) => {
+			if (!t || res [table].Count <= 0) {
+				OnEnd (false, null);
+				return;
+			}
+			var d = new StoredUserData2 ();
+			res [table].ForEach (row => d.SetByJson (row.type, row.body));
+			d.UserID = UserID;
+			Instance.Data2 = d;
+			OnEnd (true, d);
+		});
 	}
 
 	// A copy of the save in the log table, one a day of the month ("{id}:backup:{day}:{ps}").
@@ -444,9 +463,10 @@ public class UserData : Singleton<UserData>
 		ThisData.FreeVals.Lose ("FreeChestPoss", num);
 	}
 
+	// Called right before every FoD spend. The currencies here are plain numbers with no tamper
+	// watch to arm, and nothing in these files reads a checker, so there is nothing to set.
 	public static void SetCurrencyChecker ()
 	{
-		throw new System.NotImplementedException ("The labs: remodel a job (TownLabManager) and lab parts (TownNewLabManager)");
 	}
 
 	/* Gifts, rewards and shop items */
@@ -461,44 +481,157 @@ public class UserData : Singleton<UserData>
 		}
 	}
 
+	// A gift's content is its amount, or the master ID of an Amulet, Job or Food (as GiftData names it).
 	public static void TakeGiftContents (GiftData gift)
 	{
-		throw new System.NotImplementedException ("Town entry: news headlines, season news, gifts and mission rewards, the news list and the season panel");
+		double amount;
+		double.TryParse (gift.content, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out amount);
+		TakeReward (gift.category, gift.content, amount);
 	}
 
 	public static void TakeMissionGiftContents (ExMasterData mission)
 	{
-		throw new System.NotImplementedException ("Town entry: news headlines, season news, gifts and mission rewards, the news list and the season panel");
+		TakeReward (mission.RewardType, mission.RewardMasterID, mission.RewardAmount);
+	}
+
+	// Each reward type that ExMasterData.NewRewardBody names. Season points go to the current season;
+	// the counted consumables and caps are FreeVals keyed by the type; FreeCost and FreeLab are flags;
+	// a NextBonus is kept in PossKeys "NextBonus" (GetNextBonus); BargainNum adds three a unit, as shown.
+	static void TakeReward (string type, string mid, double amount)
+	{
+		switch (type) {
+		case "PSoulstone":
+		case "Soulstone":
+			GainSoulstone (amount);
+			break;
+		case "GoldShard":
+			ThisData.GoldenShard.Gain (amount);
+			break;
+		case "FoD":
+			ThisData.FlagOfDeath.Gain (amount);
+			break;
+		case "DriedLeaf":
+			ThisData.DriedLeaf.Gain (amount);
+			break;
+		case "SeasonPoint":
+			var season = ExMasterData.CurrentSeasonEvent ();
+			if (season != null) {
+				ThisData.SeasonPoint.Gain (season.ID, amount);
+			}
+			break;
+		case "CharaCap":
+		case "PartsCap":
+		case "FreeChestPoss":
+		case "FreeCostPoss":
+		case "RebirthPoss":
+			ThisData.FreeVals.Gain (type, amount);
+			break;
+		case "BargainNum":
+			ThisData.FreeVals.Gain (type, amount * 3);
+			break;
+		case "FreeCost":
+		case "FreeLab":
+			SetStrKey (type);
+			break;
+		case "NextBonus":
+			SetPossKey ("NextBonus", JsonMapper.ToJson (new StoredStateData () { EffectID = ExMasterData.GetParamByKey (mid).ID, ParamKey = mid, value = amount }));
+			break;
+		case "Amulet":
+			Instance.AddNewAmulet (mid);
+			break;
+		case "Job":
+			Instance.AddNewJob (mid);
+			break;
+		case "LabParts":
+			Instance.AddNewLabParts (Masters.GetByID (mid));
+			break;
+		default:
+			// A gift of an unknown category is a Food (a contract), as GiftData shows it.
+			Instance.AddNewFood (mid);
+			break;
+		}
+	}
+
+	// The currency a shop item's PriceType names (SeasonPoint: the points of the season the header shows).
+	static NumberSet PriceCurrency (ExMasterData item)
+	{
+		switch (item.PriceType) {
+		case "Soulstone":
+			return ThisData.Soulstone;
+		case "FoD":
+			return ThisData.FlagOfDeath;
+		case "DriedLeaf":
+			return ThisData.DriedLeaf;
+		case "GoldShard":
+			return ThisData.GoldenShard;
+		case "SeasonPoint":
+			var season = ExMasterData.RecentSeasonEvent ();
+			if (season == null) {
+				return null;
+			}
+			ThisData.SeasonPoint.Amount (season.ID); // adds the season's entry when missing
+			return ThisData.SeasonPoint [season.ID];
+		}
+		return null;
 	}
 
 	public static bool CanPayableShopitem (ExMasterData item)
 	{
-		throw new System.NotImplementedException ("Missions and shops: daily, season and total missions, the item shops and the parts bargain");
+		var c = PriceCurrency (item);
+		return c != null && c.Enough (item.CurrentPrice ());
 	}
 
 	public static void PayForShopitem (ExMasterData item)
 	{
-		throw new System.NotImplementedException ("Missions and shops: daily, season and total missions, the item shops and the parts bargain");
+		PriceCurrency (item).Use (item.CurrentPrice ());
 	}
 
+	// The reward is a thing kept once (a job, amulet, contract or flag) and it is already kept.
 	public static bool AlreadyHaveMissionGiftContents (ExMasterData item)
 	{
-		throw new System.NotImplementedException ("Missions and shops: daily, season and total missions, the item shops and the parts bargain");
+		switch (item.RewardType) {
+		case "Job":
+			return Instance.HasJob (item.RewardMasterID);
+		case "Amulet":
+			return Instance.HasAmulet (item.RewardMasterID);
+		case "Food":
+			return Instance.HasFood (item.RewardMasterID);
+		case "FreeCost":
+			return HasStrKey ("FreeCost");
+		case "FreeLab":
+			return EnableFreeLab ();
+		}
+		return false;
 	}
 
+	// Bargain parts a day: the default plus what "BargainNum" rewards added, at most the cap.
 	public static double BargainStockNum ()
 	{
-		throw new System.NotImplementedException ("Missions and shops: daily, season and total missions, the item shops and the parts bargain");
+		return Math.Min (Masters.Values.PlayerBargainDefaultMin + FreeVal ("BargainNum"), Masters.Values.PlayerBargainCap);
 	}
 
+	// The bargain list of the game day: lab parts tagged "Bargain", drawn anew when the day changes and
+	// topped up to BargainStockNum.
 	public void ClearBargainList ()
 	{
-		throw new System.NotImplementedException ("Missions and shops: daily, season and total missions, the item shops and the parts bargain");
+		var today = DeployManager.ThisDay;
+		if (PossDate ("BargainDay") != today) {
+			Data2.PartsBargainList.Clear ();
+			SetPossDate ("BargainDay", today);
+		}
+		var list = Data2.PartsBargainList;
+		foreach (var l in Masters.GetByCond ("lab", m => m.HasTag ("Bargain") && m.IsActiveNow () && m.IsInCond () && !list.Contains (m.ID), shuffle: true)) {
+			if (list.Count >= BargainStockNum ()) {
+				break;
+			}
+			list.Add (l.ID);
+		}
 	}
 
+	// The bonus a "NextBonus" reward keeps for the next character (null when none).
 	public static StoredStateData GetNextBonus ()
 	{
-		throw new System.NotImplementedException ("Character creation, the character list, and starting a run");
+		return S.N (PossKey ("NextBonus")) ? null : JsonMapper.ToObject<StoredStateData> (PossKey ("NextBonus"));
 	}
 
 	// Caps: the default plus what "CharaCap"/"PartsCap" rewards added (FreeVals, keyed by reward type
@@ -556,9 +689,15 @@ public class UserData : Singleton<UserData>
 		}
 	}
 
+	// A tracked mission not done yet (active, in condition) counts for what its TriggerKey names, e.g.
+	// a job ID or ":Room<color>".
 	public bool HasMissionForMaster (string id)
 	{
-		throw new System.NotImplementedException ("Character creation, the character list, and starting a run");
+		var ms = Data2.Missions;
+		return ms.Values.Keys.Any (k => {
+			var m = Masters.GetByID (k);
+			return m != null && !ms.Dealing.Contains (k) && !ms.Finished.Contains (k) && m.TriggerKey.Contains (id) && m.IsActiveNow () && m.IsInCond ();
+		});
 	}
 
 	/* Statistics */
@@ -623,9 +762,11 @@ public class UserData : Singleton<UserData>
 
 	/* Owned things and progress */
 
+	// Owned: bought (JobList) or a default job.
 	public bool HasJob (string id)
 	{
-		return Data2.JobDataByID (id) != null;
+		var job = Masters.GetByID (id);
+		return Data2.JobDataByID (id) != null || (job != null && job.IsDefault);
 	}
 
 	public void AddNewJob (string id)
@@ -744,9 +885,11 @@ public class UserData : Singleton<UserData>
 		}
 	}
 
+	// The next bonus went to this character (StoredCharaData.Init).
 	public void AddNewChara (StoredCharaData chara)
 	{
 		Data2.Charas.Add (chara);
+		SetPossKey ("NextBonus", string.Empty);
 	}
 
 	public void GainChallengeCount ()
@@ -789,32 +932,41 @@ public class UserData : Singleton<UserData>
 
 	public void AddRemodelData (ExMasterData job, StoredStateData state)
 	{
-		throw new System.NotImplementedException ("The labs: remodel a job (TownLabManager) and lab parts (TownNewLabManager)");
+		EquipPartsToJob (job.ID, state);
 	}
 
+	// A default job remodelled before it was used gets its job data here.
 	public void EquipPartsToJob (string jobID, StoredStateData state)
 	{
-		throw new System.NotImplementedException ("The labs: remodel a job (TownLabManager) and lab parts (TownNewLabManager)");
+		AddNewJob (jobID);
+		Data2.JobDataByID (jobID).Remodels.Add (state);
 	}
 
+	// A rare part: its "lab" row (same ParamKey and DefaultValue, as the lab finds it) has Rarity 5 or more.
 	public bool JobHasRareParts (ExMasterData job)
 	{
-		throw new System.NotImplementedException ("The labs: remodel a job (TownLabManager) and lab parts (TownNewLabManager)");
+		return GetRemodelList (job).States.Any (s => Masters.GetOneByCond ("lab", l => l.ParamKey == s.ParamKey && l.DefaultValue == s.value && l.Rarity >= 5) != null);
 	}
 
+	// The next remodel's price: RemodelCostForNum by the remodels kept (its last price past its end), less a lab discount.
 	public double CostForRemodel (ExMasterData job)
 	{
-		throw new System.NotImplementedException ("The labs: remodel a job (TownLabManager) and lab parts (TownNewLabManager)");
+		var costs = Masters.Values.RemodelCostForNum;
+		return DeployManager.Values.CalcedLabPrice (costs [Math.Min (JobRemodelCount (job), costs.Length - 1)]);
 	}
 
+	// The job's name and "+N" for its remodels, as the job lists show it.
 	public static string RemodelJobName (ExMasterData job)
 	{
-		throw new System.NotImplementedException ("The labs: remodel a job (TownLabManager) and lab parts (TownNewLabManager)");
+		var n = JobRemodelCount (job);
+		return n > 0 ? job.DispName + " " + L.CL ("+" + n, "0F0") : job.DispName;
 	}
 
+	// LabPartsDevelopCostForNum by level (1 to 4), less a lab discount.
 	public static double CostForDevelopLabParts (int level)
 	{
-		throw new System.NotImplementedException ("The labs: remodel a job (TownLabManager) and lab parts (TownNewLabManager)");
+		var costs = Masters.Values.LabPartsDevelopCostForNum;
+		return DeployManager.Values.CalcedLabPrice (costs [Math.Min (level, costs.Length) - 1]);
 	}
 
 	// A "FreeLab" reward is a flag, as "FreeCost" is.

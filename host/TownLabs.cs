@@ -1,0 +1,31 @@
+// The labs on panel 9: the remodel lab (TownLabManager; its job detail opens over the doctor) and
+// the parts lab (TownNewLabManager: the remodel panel, the job chooser and the parts list), with
+// their row prefabs.
+using UnityEngine;
+using static Host.SceneBuilder;
+
+namespace Host {
+	public static partial class Scenes {
+		static partial void TownLabs(ControllerTown town, GameObject[] panels) {
+			var panel = panels[9].transform;
+
+			var lab = Make<TownLabManager>("TownLabManager", panel);
+			// The doctor and the currency sit on the lab screen, outside the detail panel.
+			foreach (Component c in new Component[] { lab.ImgDoc, lab.ImgIconDoF, lab.LblCurrency, lab.LblDiscountDetail }) c.transform.SetParent(lab.transform, false);
+			lab.LabDetail.Rows.RowPrefab = Prefab(typeof(GridParamRow), lab.LabDetail.Rows.transform);
+			Hide(lab, "GOPanel");
+
+			var lab2 = Make<TownNewLabManager>("TownNewLabManager", panel);
+			lab2.ListPoss.transform.SetParent(lab2.GOPoss.transform, false);
+			lab2.BtnSortPoss.transform.SetParent(lab2.GOPoss.transform, false);
+			lab2.LblJob.transform.SetParent(lab2.GORemodel.transform, false);
+			lab2.LabDetail.transform.SetParent(lab2.GORemodel.transform, false);
+			lab2.GOFreeLab.transform.SetParent(lab2.GORemodel.transform, false);
+			lab2.ListSelectJob.transform.SetParent(lab2.GOSelectJob.transform, false);
+			lab2.ListPoss.RowPrefab = Prefab(typeof(GridLabPartsRow), lab2.ListPoss.transform);
+			lab2.ListSelectJob.RowPrefab = Prefab(typeof(GridSelectJobRow), lab2.ListSelectJob.transform);
+			lab2.LabDetail.Rows.RowPrefab = Prefab(typeof(GridParamRow), lab2.LabDetail.Rows.transform);
+			Hide(lab2, "GOPoss", "GORemodel", "GOSelectJob", "GOFreeLab");
+		}
+	}
+}
