@@ -3,6 +3,8 @@
 //   Type.Method [args]        a button's handler (ConfirmManager.CloseDialog true)
 //   type Type.Field text      text typed into that component's InputField first
 //   pick Type.Field value     a Dropdown, Toggle or Slider set by hand (its event fires)
+//   Type#2.Method [args]      the same on the second live component of that class (a list's rows)
+//   click path                a tap on the object at that path as the screen prints it (its Button, or its tap handler)
 //   key Escape | pause | resume | wait <seconds> | screen
 using System;
 using System.Collections.Generic;
@@ -22,6 +24,7 @@ namespace Host {
 			case "pause": Engine.Pause(true); return;
 			case "resume": Engine.Pause(false); return;
 			case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest)); return;
+			case "click": Click(rest); return;
 			case "type": {
 				var parts = rest.Split(new[] { ' ' }, 2);
 				var field = FieldValue(parts[0]);
@@ -48,7 +51,7 @@ namespace Host {
 			for (int i = 0; i < frames; i++) Engine.Step();
 		}
 
-		/// The live component whose class is named typeName, an active one first.
+		/// The live component whose class is named typeName, an active one first;
 		/// "Type#3" is the third active one (a list's third row), counted as the screen numbers labels.
 		public static Component Find(string typeName) {
 			Component found = null;
@@ -64,6 +67,15 @@ namespace Host {
 			}
 			if (found == null) throw new ArgumentException("no " + typeName + " on the screen");
 			return found;
+		}
+
+		static void Click(string path) {
+			var go = Engine.AllObjects().FirstOrDefault(g => g.activeInHierarchy && ScreenPrinter.PathOf(g.transform) == path);
+			if (go == null) throw new ArgumentException("nothing at " + path);
+			var button = go.GetComponent<UnityEngine.UI.Button>();
+			if (button != null) { button.onClick.Invoke(); return; }
+			foreach (var h in go.GetComponents<Component>().OfType<UnityEngine.EventSystems.IPointerClickHandler>())
+				h.OnPointerClick(new UnityEngine.EventSystems.PointerEventData());
 		}
 
 		static object FieldValue(string path) {
@@ -86,12 +98,14 @@ namespace Host {
 			var methods = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
 				.Where(m => m.Name == name).ToList();
 			var method = methods.FirstOrDefault(m => m.GetParameters().Length == args.Length)
-				?? methods.FirstOrDefault(m => m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(string));
+				?? methods.FirstOrDefault(m => m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(string))
+				// A handler whose last parameters are optional (OnClickOpenFoodSelect(bool = false, RowDataBase = null)).
+				?? methods.FirstOrDefault(m => m.GetParameters().Length > args.Length && m.GetParameters().Skip(args.Length).All(p => p.IsOptional));
 			if (method == null) throw new ArgumentException("no handler " + verb + " with " + args.Length + " arguments");
 			var ps = method.GetParameters();
 			if (ps.Length == 1 && args.Length > 1) args = new[] { rest };
 			var values = new object[ps.Length];
-			for (int i = 0; i < ps.Length; i++) values[i] = Convert(args[i], ps[i].ParameterType);
+			for (int i = 0; i < ps.Length; i++) values[i] = i < args.Length ? Convert(args[i], ps[i].ParameterType) : ps[i].DefaultValue;
 			method.Invoke(target, values);
 		}
 

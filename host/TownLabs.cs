@@ -13,6 +13,8 @@ namespace Host {
 			// The doctor and the currency sit on the lab screen, outside the detail panel.
 			foreach (Component c in new Component[] { lab.ImgDoc, lab.ImgIconDoF, lab.LblCurrency, lab.LblDiscountDetail }) c.transform.SetParent(lab.transform, false);
 			lab.LabDetail.Rows.RowPrefab = Prefab(typeof(GridParamRow), lab.LabDetail.Rows.transform);
+			// The job dropdown calls OnChangeDDJob, as the scene's event does.
+			lab.DDJobs.onValueChanged.AddListener(i => lab.OnChangeDDJob());
 			Hide(lab, "GOPanel");
 
 			var lab2 = Make<TownNewLabManager>("TownNewLabManager", panel);

@@ -718,7 +718,7 @@ public class BattleManager : Singleton<BattleManager>
 			{
 				if (chara.CurrentFloor > chara.SeasonBossFloor)
 				{
-					chara.SeasonBossFloor = UnityEngine.Random.Range(Masters.Values.SeasonBossAppearFloorAddMinOnFragrance, Masters.Values.SeasonBossAppearFloorAddMaxOnFragrance + 1);
+					chara.SeasonBossFloor = chara.CurrentFloor + UnityEngine.Random.Range(Masters.Values.SeasonBossAppearFloorAddMinOnFragrance, Masters.Values.SeasonBossAppearFloorAddMaxOnFragrance + 1);
 					if (cbattler.GetParamValue("Fragrance") > 0)
 					{
 						chara.SeasonBossRoomNum = UnityEngine.Random.Range(Masters.Values.SeasonBossAppearRoomMinOnFragrance, Masters.Values.SeasonBossAppearRoomMaxOnFragrance + 1);

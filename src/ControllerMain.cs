@@ -1,3 +1,7 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
 /// <summary>
 /// The main scene's controller: the run of the current character. Its rooms, events and battles
 /// come with the run itself.
@@ -29,16 +33,52 @@ public class ControllerMain : Singleton<ControllerMain>
 	/// </summary>
 	public static int GainAchiveCount = 1;
 
-	public static double GainFoDInThisFloor() {
-		throw new System.NotImplementedException("A run in the main scene: rooms, events and battles, to victory, defeat or escape");
+	/// <summary>
+	/// The room chooser, the battle panel (BattleManager's visuals and skill lists sit in it), the
+	/// enemy's cooldowns and the header.
+	/// </summary>
+	public RoomProgressManager Rooms;
+	public GameObject PanelBattle;
+	public GridSmallSkillCDManager EnemySkillCDs;
+	public BattleHeaderManager BattleHeader;
+
+	/// <summary>
+	/// The room types played as a battle.
+	/// </summary>
+	static readonly string[] BattleTypes = { "battle", "risky", "boss", "sbattle", "pbattle", "seasonboss", "conquest", "disaster", "d-boss-battle", "boss100-battle", "karma-battle", "jbattle-d" };
+
+	/// <summary>
+	/// A run starts in an empty room of its floor, four rooms ahead; a run taken up again goes on
+	/// with its current event (its battle, if one was on).
+	/// </summary>
+	void Start() {
+		var chara = CurrentChara;
+		if (chara.CurrentRoom == null) {
+			chara.CurrentRoom = new StoredRoomData();
+			chara.SetNewFloor();
+			chara.ResetFloorRoomsData();
+		}
+		CanOperate = true;
+		SetHeaderValue();
+		OpenCurrentEvent();
 	}
 
+	/// <summary>
+	/// FoD a win gives on this floor: the difficulty, once more every 10 floors.
+	/// </summary>
+	public static double GainFoDInThisFloor() {
+		return CurrentDifficulty() * (1 + CurrentChara.CurrentFloor / 10);
+	}
+
+	/// <summary>
+	/// 1 in the normal dungeon, 2 in nightmare, 3 in hell (ThisDungeonTypes 0-2).
+	/// </summary>
 	public static double CurrentDifficulty() {
-		throw new System.NotImplementedException("A run in the main scene: rooms, events and battles, to victory, defeat or escape");
+		return 1 + CurrentChara.ThisDungeonTypes;
 	}
 
 	public static bool CanTeleport() {
-		throw new System.NotImplementedException("A run in the main scene: rooms, events and battles, to victory, defeat or escape");
+		return CurrentChara.CharaBattler.HasParam("Teleport");
 	}
 
 	/// <summary>
@@ -62,11 +102,135 @@ public class ControllerMain : Singleton<ControllerMain>
 	}
 
 	public void SetHeaderValue() {
-		throw new System.NotImplementedException("A run in the main scene: rooms, events and battles, to victory, defeat or escape");
+		BattleHeader.SetValue(CurrentChara.CurrentFloor, (int)CurrentChara.CurrentScore);
 	}
 
+	/// <summary>
+	/// Opens the current room's next event: a battle, the end of the run ("defeat"), or a find
+	/// (an equip or a skill, given at once; "corpse-eq" forges an equip, "corpse-sk" and "coapse"
+	/// teach a learnable skill). With no event left, the room chooser opens.
+	/// </summary>
 	public void OpenCurrentEvent() {
-		throw new System.NotImplementedException("A run in the main scene: rooms, events and battles, to victory, defeat or escape");
+		var chara = CurrentChara;
+		var ev = chara.CurrentRoom.Recent();
+		if (ev == null) {
+			PanelBattle.SetActive(false);
+			Rooms.gameObject.SetActive(true);
+			Rooms.SetList();
+			UserData.SaveData();
+			return;
+		}
+		if (BattleTypes.Contains(ev.RoomType)) {
+			StartBattle(ev.RoomType);
+			return;
+		}
+		if (ev.RoomType == "defeat") {
+			EndRun();
+			return;
+		}
+		chara.RemoveRecentEvent();
+		var b = chara.CharaBattler;
+		if (ev.RoomType == "corpse-eq" && ev.PickingItem == null) {
+			ev.PickingPos = Random.Range(0, 3);
+			ev.PickingItem = chara.CreateForgedEquip(ev.PickingPos);
+		}
+		if ((ev.RoomType == "corpse-sk" || ev.RoomType == "coapse") && ev.PickingItem == null && S.N(ev.PickingSkillID)) {
+			var learn = Masters.GetOneByCond("skill", m => m.ForLearn && !m.ForAmulet && b.Skills.All(s => s.SkillID != m.ID), true);
+			ev.PickingSkillID = learn != null ? learn.ID : string.Empty;
+		}
+		if (ev.PickingItem != null) {
+			ev.PickingItem.ThisPos = ev.PickingPos;
+			b.Equips[ev.PickingPos] = ev.PickingItem;
+			b.SetEquipParamList();
+			b.SetCurrentParamList();
+			ToastManager.AddBody(L.S("TEXT_GAINED_EQUIP", string.Join(", ", ev.PickingItem.States.Select(st => st.VisualStateName()))));
+		} else if (!S.N(ev.PickingSkillID)) {
+			var s = new StoredUsingSkillData();
+			s.Init(b, ev.PickingSkillID);
+			b.Skills.Add(s);
+			ToastManager.AddBody(L.S("TEXT_GAINED_SKILL", s.DispName()));
+		}
+		OpenCurrentEvent();
+	}
+
+	/// <summary>
+	/// Builds the enemy (unless a battle was on) and opens the battle screen; an escape button
+	/// comes in any battle but a boss's.
+	/// </summary>
+	void StartBattle(string type) {
+		var chara = CurrentChara;
+		if (chara.CurrentEnemyBattler == null) {
+			chara.CurrentEnemyBattler = NewEnemy(type);
+		}
+		var cb = chara.CharaBattler;
+		cb.CanRunawayCount = chara.CurrentEnemyBattler.IsBoss ? 0 : 1;
+		cb.Shield = cb.MyShield();
+		Rooms.gameObject.SetActive(false);
+		PanelBattle.SetActive(true);
+		PPFlgHelper.Set("InBattle:" + chara.OpenKey, true);
+		BattleManager.Instance.SetDataInit();
+		if (cb.CanRunawayCount > 0) {
+			BattleManager.Instance.AddRunaway();
+		}
+		EnemySkillCDs.SetData(chara.CurrentEnemyBattler.Skills.Select(s => new GridUsableSkillRow.UsableSkillRowData() { Skill = s }).ToList());
+	}
+
+	/// <summary>
+	/// The enemy of a battle room: the season's boss, the dungeon's 25F or 100F boss, or a random
+	/// "enemy" row of the room's kind (BossFlg 1 boss, 2 prophet, 3 conquest, 4 disaster, 0 else)
+	/// whose Rank (first floor) is reached. Its level is DefaultLevel plus the floors below (3
+	/// more when risky); its params come from MiscState, its skills from PossSkills.
+	/// </summary>
+	StoredBattlerData NewEnemy(string type) {
+		var chara = CurrentChara;
+		var flg = type == "boss" ? 1 : type == "pbattle" ? 2 : type == "conquest" ? 3 : type == "disaster" ? 4 : 0;
+		var m = type == "seasonboss" ? ExMasterData.CurrentSeasonEvent().ThisBossEnemy()
+			: type == "d-boss-battle" ? chara.ThisDungeon().Boss25F()
+			: type == "boss100-battle" ? chara.ThisDungeon().Boss100F()
+			: Masters.GetOneByCond("enemy", e => e.BossFlg == flg && e.Rank <= chara.CurrentFloor, true);
+		var eb = new StoredBattlerData() {
+			IsEnemy = true, IsBoss = m.BossFlg > 0, EnemyID = m.ID, ByName = m.DispName, ThisDungeonTypes = chara.ThisDungeonTypes,
+			Level = m.DefaultLevel + chara.CurrentFloor - 1 + (type == "risky" ? 3 : 0), FoodParamList = m.EnemyStateIn(),
+		};
+		foreach (var sk in m.PossSkillData()) {
+			var s = new StoredUsingSkillData();
+			s.Init(eb, sk.ID);
+			eb.Skills.Add(s);
+		}
+		eb.SetCurrentParamList();
+		eb.HP = eb.MaxHP;
+		eb.Shield = eb.MyShield();
+		return eb;
+	}
+
+	/// <summary>
+	/// Redraws the enemy's cooldown rows.
+	/// </summary>
+	public void SetEnemyCooldowns() {
+		EnemySkillCDs.GridRows.ForEach(r => r.GetComponent<GridUsableSkillRow>().SetVisual());
+	}
+
+	/// <summary>
+	/// The run is over: the corpse goes to the rankings (total and the job's), the best score is
+	/// kept, the character leaves the list, and the town opens after the dialog.
+	/// </summary>
+	void EndRun() {
+		var chara = CurrentChara;
+		var corpse = new StoredCorpseData() { Battler = chara.CharaBattler, CurrentFloor = chara.CurrentFloor };
+		EndpointManager.PostRanking(chara.OpenKey, DeployManager.Values.ScoreKey, chara.CurrentScore, corpse, null);
+		EndpointManager.PostRanking(chara.OpenKey, JobRankingKey(chara.JobID), chara.CurrentScore, corpse, null);
+		if (chara.CurrentScore > UserData.FreeVal("BestScore")) {
+			UserData.SetFreeValue("BestScore", chara.CurrentScore);
+		}
+		UserData.ThisData.Charas.Remove(chara);
+		PPFlgHelper.Del("InBattle:" + chara.OpenKey);
+		UserData.SaveData();
+		DialogManager.OpenDialog(L.S("TEXT_RUN_OVER", chara.ByName, chara.CurrentFloor.ToString(), chara.CurrentScore.ToString()), L.S("WORD_CLOSE"), () => {
+			FadeManager.BlackFadeInOut(() => {
+				CurrentChara = null;
+				SceneManager.LoadSceneAsync("town");
+			});
+		});
 	}
 
 	public void OpenBattleLog() {

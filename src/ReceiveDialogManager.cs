@@ -18,7 +18,7 @@ public class ReceiveDialogManager : MonoBehaviour {
 		OnEnd = OnEndAction;
 		GOAnime.SetActive(UseAnimation);
 		if (UseAnimation) {
-			ImgChest.DOKill();
+			ImgChest.transform.DOKill();
 			// SetLoops(-1) makes each of these tweens repeat indefinitely.
 			ImgChest.transform.DOShakePosition(1, 3, 10).SetLoops(-1);
 

@@ -84,12 +84,6 @@ public class StoredBattlerData : StoredData
 	}
 
 	/// <summary>
-	/// Params for the whole run (food, rewards), and the params of the equips (SetEquipParamList).
-	/// </summary>
-	public List<StoredStateData> BaseParamList = new List<StoredStateData> ();
-	public List<StoredStateData> EquipParamList = new List<StoredStateData> ();
-
-	/// <summary>
 	/// The skill being used now (UseTurnCurrent reads it); not saved.
 	/// </summary>
 	StoredUsingSkillData UsingSkill;
@@ -161,28 +155,30 @@ public class StoredBattlerData : StoredData
 	}
 
 	/// <summary>
-	/// Effect rows: Attack (Power, raised 10% a point of the Relate param and by IncPower %; the
-	/// shield takes it first), Heal, Shield, Gain (a param on the user for Turn turns), Add (the
-	/// same on the opponent).
+	/// Effect rows, their Power a multiple of 10 plus the Relate param, rated by level
+	/// (LevelRatedValue): Attack (also raised by IncPower %; the shield takes it first), Heal,
+	/// Shield; Gain puts the Effect param (Power as it is) on the user for Turn turns, Add on the
+	/// opponent. Slash (Power 1, STR 5) at Lv1 deals 15.
 	/// </summary>
 	void ApplyEffect (SkillEffectData ef)
 	{
 		var power = ef.GetNumber ("Power");
+		var rated = NumberHelper.Round (power * LevelRatedValue (10 + GetParamValue (ef.GetString ("Relate")), Level));
 		var target = Opponent ();
 		switch (ef.GetString ("Type")) {
 		case "Attack":
-			var dmg = NumberHelper.Round (power * (10 + GetParamValue (ef.GetString ("Relate"))) / 10 * (100 + GetParamValue ("IncPower")) / 100);
+			var dmg = NumberHelper.Round (rated * (100 + GetParamValue ("IncPower")) / 100);
 			var blocked = System.Math.Min (target.Shield, dmg);
 			target.Shield -= blocked;
 			target.HP = System.Math.Max (0, target.HP - (dmg - blocked));
 			target.AddPopupVisual (L.CL ("-" + (dmg - blocked), "F00"), blocked > 0 ? " (" + blocked + ")" : string.Empty);
 			break;
 		case "Heal":
-			HealHP (power);
-			AddPopupVisual (L.CL ("+" + power, "0F0"), string.Empty);
+			HealHP (rated);
+			AddPopupVisual (L.CL ("+" + rated, "0F0"), string.Empty);
 			break;
 		case "Shield":
-			Shield += power;
+			Shield += rated;
 			break;
 		case "Gain":
 			AddNewParam (ef.GetString ("Effect"), power, (int)ef.GetNumber ("Turn"), 0, true);
@@ -312,31 +308,33 @@ public class StoredBattlerData : StoredData
 	}
 
 	/// <summary>
-	/// A param for the run, or with turns (or temp) a timed one in TempParamList.
+	/// A lasting param (AddFoodParam), or with turns (or temp) a timed one in TempParamList.
 	/// </summary>
 	public void AddNewParam (string key, double value, int turn = 0, int option = 0, bool temp = false)
 	{
-		var e = ExMasterData.GetParamByKey (key);
-		var s = new StoredStateData () { EffectID = e != null ? e.ID : string.Empty, ParamKey = key, value = value, Turn = turn };
-		if (temp || turn > 0) {
-			TempParamList.Add (s);
-		} else {
-			BaseParamList.Add (s);
+		if (!temp && turn <= 0) {
+			AddFoodParam (key, value);
+			return;
 		}
-	}
-
-	public void AddFoodParam (string key, double value)
-	{
-		AddNewParam (key, value);
+		var e = ExMasterData.GetParamByKey (key);
+		TempParamList.Add (new StoredStateData () { EffectID = e != null ? e.ID : string.Empty, ParamKey = key, value = value, Turn = turn });
 	}
 
 	/// <summary>
-	/// The run's and the equips' params; MaxHP is the job's (or enemy's) HP rated by level plus
-	/// the HP params.
+	/// Adds value to FoodParamList's state of that key.
+	/// </summary>
+	public void AddFoodParam (string key, double value)
+	{
+		FoodParamList = Merged (FoodParamList.Concat (new [] { new StoredStateData () { EffectID = ExMasterData.GetParamByKey (key).ID, ParamKey = key, value = value } }));
+	}
+
+	/// <summary>
+	/// The equips' and the lasting params merged by ParamKey; MaxHP is the job's (or enemy's) HP
+	/// rated by level plus the HP params.
 	/// </summary>
 	public void SetCurrentParamList ()
 	{
-		CurrentParamList = BaseParamList.Concat (EquipParamList).ToList ();
+		CurrentParamList = Merged (EquipParamList.Concat (FoodParamList));
 		var m = IsEnemy && ThisEnemy () != null ? ThisEnemy () : Masters.GetByID (JobID);
 		MaxHP = LevelRatedValue (m.HP, Level) + GetParamValue ("HP");
 		HP = System.Math.Min (HP, MaxHP);
@@ -344,7 +342,12 @@ public class StoredBattlerData : StoredData
 
 	public void SetEquipParamList ()
 	{
-		EquipParamList = Equips.Where (e => e != null).SelectMany (e => e.States).ToList ();
+		EquipParamList = Merged (Equips.Where (e => e != null).SelectMany (e => e.States));
+	}
+
+	static List<StoredStateData> Merged (IEnumerable<StoredStateData> states)
+	{
+		return states.GroupBy (s => s.ParamKey).Select (g => new StoredStateData () { EffectID = g.First ().EffectID, ParamKey = g.Key, value = g.Sum (s => s.value) }).ToList ();
 	}
 
 	/// <summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// One room of a floor: its colour, its room state (Order of a "roomstate" master, 0 for none),
@@ -25,10 +26,29 @@ public class StoredRoomData : StoredData
 		return Masters.GetOneByCond ("roomstate", r => (int)r.Order == RoomState);
 	}
 
-	const string RUN = "A run in the main scene: rooms, events and battles, to victory, defeat or escape";
+	/// <summary>
+	/// Whether the room's state or one of its extra states has this ParamKey.
+	/// </summary>
+	public bool ContainRoomState (string key)
+	{
+		return RoomStates.Concat (new [] { RoomState }).Any (o => o != 0 && Masters.GetOneByCond ("roomstate", r => (int)r.Order == o && r.ParamKey == key) != null);
+	}
 
-	public bool ContainRoomState (string key) { throw new System.NotImplementedException (RUN); }
-	public void AddEvent (string type, int eventType = 0) { throw new System.NotImplementedException (RUN); }
-	public void AddEvent (StoredRoomEventData ev) { throw new System.NotImplementedException (RUN); }
-	public StoredRoomEventData Recent () { throw new System.NotImplementedException (RUN); }
+	public void AddEvent (string type, int eventType = 0)
+	{
+		NewRoomEvents.Add (new StoredRoomEventData () { RoomType = type, RoomEventType = eventType });
+	}
+
+	public void AddEvent (StoredRoomEventData ev)
+	{
+		NewRoomEvents.Add (ev);
+	}
+
+	/// <summary>
+	/// The event played now: the first of the queue (null when none is left).
+	/// </summary>
+	public StoredRoomEventData Recent ()
+	{
+		return NewRoomEvents.FirstOrDefault ();
+	}
 }

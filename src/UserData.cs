@@ -897,9 +897,10 @@ public class UserData : Singleton<UserData>
 		Data2.FreeVals.Gain ("ChallengedCount", 1);
 	}
 
+	// Other players' corpses slain.
 	public void GainKillRoamer ()
 	{
-		throw new System.NotImplementedException ("A run in the main scene: rooms, events and battles, to victory, defeat or escape");
+		Data2.FreeVals.Gain ("KillRoamer", 1);
 	}
 
 	// One line a log entry: time, key, then the arguments.
@@ -938,7 +939,9 @@ public class UserData : Singleton<UserData>
 	// A default job remodelled before it was used gets its job data here.
 	public void EquipPartsToJob (string jobID, StoredStateData state)
 	{
-		AddNewJob (jobID);
+		if (Data2.JobDataByID (jobID) == null) {
+			Data2.JobList.Gain (new StoredJobData () { ID = jobID });
+		}
 		Data2.JobDataByID (jobID).Remodels.Add (state);
 	}
 

@@ -1,0 +1,138 @@
+// A run in the main scene (issue 8): a won battle and its rewards, a defeat ending the run, an escape,
+// a floor cleared, and the damage and cooldown rules. Each test plays on its own copy of data/ (the
+// rooms: always an enemy; the enemies as the test needs them).
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Xunit;
+
+public class RunTests {
+	static readonly string[] NewCharacter = { "ControllerTitle.OnClickGameStart", "PrefabDialogManager.CloseDialog",
+		"ControllerTown.OnClickOpenCharaCreation", "CharaCreationManager.OnClickConfirmChara" };
+	const string Enter = "RoomProgressManager.OnClickSelectNextRoom 0", Slash = "GridUsableSkillRow#1.OnClickEvent";
+
+	/// data/ copied into the run's home: every room holds an enemy, only the Slime (HP 10, slain by
+	/// one Slash) comes, no boss (bossAfter rooms for one), Slash has no cooldown; then the test's edits.
+	static GameRun Run(int bossAfter = 1000, params (string table, string id, string col, string value)[] edits) {
+		var run = new GameRun();
+		var src = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(src, "data", "master"))) src = Path.GetDirectoryName(src);
+		var data = Path.Combine(run.Home, "data");
+		foreach (var f in Directory.GetFiles(Path.Combine(src, "data"), "*", SearchOption.AllDirectories)) {
+			var to = Path.Combine(data, Path.GetRelativePath(Path.Combine(src, "data"), f));
+			Directory.CreateDirectory(Path.GetDirectoryName(to));
+			File.Copy(f, to);
+		}
+		var gv = Path.Combine(data, "master", "NewestGameVariables.json");
+		var v = JsonNode.Parse(File.ReadAllText(gv));
+		v["DefaultEnemyAppearRate"] = 10000; v["RiskyEnemyAppearRate"] = 0; v["RoomStateRandomAppearRate"] = 0;
+		v["OriginalCaptureRate"] = 0; v["ForceToBossRoomNum"] = bossAfter;
+		File.WriteAllText(gv, v.ToJsonString());
+		foreach (var e in new[] { ("enemy", "ENE00001", "HP", "10"), ("enemy", "ENE00002", "Rank", "99"), ("enemy", "ENR00001", "Rank", "99"),
+			("skill", "SKL00001", "Cooldown", "0") }.Concat(edits))
+			Set(Path.Combine(data, "master", e.Item1 + ".json"), e.Item2, e.Item3, e.Item4);
+		run.Env["GAME_DATA_DIR"] = data;
+		return run;
+	}
+
+	static void Set(string file, string id, string col, string value) {
+		var t = JsonNode.Parse(File.ReadAllText(file));
+		int n = (int)t["RecordNum"];
+		var keys = t["KeyList"].AsArray().Select(k => (string)k).ToList();
+		var vals = t["ValueList"].AsArray();
+		int row = Enumerable.Range(0, n).First(r => (string)vals[r] == id);
+		vals[keys.IndexOf(col) * n + row] = value;
+		File.WriteAllText(file, t.ToJsonString());
+	}
+
+	static string[] Taps(params object[] parts) {
+		return parts.SelectMany(p => p is string s ? new[] { s } : (string[])p).ToArray();
+	}
+
+	/// The printed screen from the n-th "screen" tap to the next.
+	static string Shot(string screen, int n) {
+		var parts = screen.Split("> screen");
+		return parts[n].Split("\n> ")[0];
+	}
+
+	[Fact]
+	public void AWonBattleGivesExpFoDAndScoreAndLevelsUp() {
+		using (var run = Run()) {
+			var screen = run.Play(Taps(NewCharacter, Enter, "screen", Slash, "screen", Enter, Slash, Enter, Slash, Enter, Slash, Enter, "screen"));
+			var battle = Shot(screen, 1);
+			Assert.Contains("EnemyBattlerVisual/LblName: Slime Lv1", battle);
+			Assert.Contains("PlayerBattlerVisual/LblHP: HP 120/120 EXP 0/100", battle);
+			var won = Shot(screen, 2);
+			Assert.Contains("LblCurrent: Here", won);
+			Assert.Contains("SCORE/LblBody: <color=#FFF>10</color>", won);
+			Assert.Contains("FLAGOFDEATH/LblBody: 1", won);
+			// Four Slimes give 104 to 140 EXP: level 2, with 40 score and 4 FoD.
+			var later = Shot(screen, 3);
+			Assert.Matches("PlayerBattlerVisual/LblName: \\S+ Lv2", later);
+			Assert.Matches("EXP 1[0-4][0-9]/300", later);
+			Assert.Contains("SCORE/LblBody: <color=#FFF>40</color>", later);
+			Assert.Contains("FLAGOFDEATH/LblBody: 4", later);
+		}
+	}
+
+	[Fact]
+	public void ADefeatEndsTheRunAndPostsTheCorpseToTheRanking() {
+		using (var run = Run(edits: new[] { ("enemy", "ENE00001", "HP", "100"), ("enemy", "ENE00001", "MiscState", "[\"STR,500\"]") })) {
+			File.WriteAllText(Path.Combine(run.Home, "playerprefs.json"), "{\"ints\":{\"PlatformLogin\":1}}");
+			var screen = run.Play(Taps(NewCharacter, Enter, Slash, "screen", "DialogManager.CloseDialog"));
+			Assert.Contains("fell on 1F. Score 0. The run is over.", Shot(screen, 1));
+			Assert.Contains("[scene town]", screen.Substring(screen.LastIndexOf("> DialogManager.CloseDialog")));
+			Assert.Empty(JsonNode.Parse(run.Pref("UqgwrrCj"))["Charas"].AsArray());
+			var rows = run.ServerRows()["score"];
+			Assert.Contains("JOB00001", rows["Score-v1.0.0"].ToJsonString());
+			Assert.NotNull(rows["Score-v1.0.0-JOB00001"]);
+		}
+	}
+
+	[Fact]
+	public void AnEscapeEndsTheBattleWithoutRewardsAndCutsTheScoreByATenth() {
+		using (var run = Run()) {
+			// Warrior: Slash, First Aid, then the escape row.
+			var screen = run.Play(Taps(NewCharacter, Enter, Slash, Enter, "screen", "GridUsableSkillRow#3.OnClickEvent", "screen"));
+			Assert.Contains("RunawaySkillList/GridList/GridUsableSkillRow(Clone)/LblName: Escape", Shot(screen, 1));
+			var after = Shot(screen, 2);
+			Assert.Contains("LblCurrent: Here", after);
+			Assert.Contains("SCORE/LblBody: <color=#FFF>9</color>", after);
+			Assert.Contains("FLAGOFDEATH/LblBody: 1", after);
+		}
+	}
+
+	[Fact]
+	public void BeatingTheFloorBossClearsTheFloor() {
+		using (var run = Run(bossAfter: 1, edits: new[] { ("enemy", "ENE00003", "HP", "1") })) {
+			var screen = run.Play(Taps(NewCharacter, "screen", Enter, "screen", Slash, "screen", "wait 4", "screen"));
+			Assert.Contains("Type0/LblName: Boss", Shot(screen, 1));
+			Assert.Contains("EnemyBattlerVisual/LblName: Ogre Lv5", Shot(screen, 2));
+			Assert.DoesNotContain("RunawaySkillList/GridList/GridUsableSkillRow(Clone)/LblName", Shot(screen, 2));
+			var cleared = Shot(screen, 3);
+			Assert.Contains("FLOOR/LblBody: <color=#FFF>2F</color>", cleared);
+			// Level 5 × 10 × 10 for a boss. The levels gained teach a skill, then the boss leaves its gear.
+			Assert.Contains("SCORE/LblBody: <color=#FFF>500</color>", cleared);
+			Assert.Contains("ToastManager/GOPanel/LblBody: Learned ", cleared);
+			Assert.Contains("ToastManager/GOPanel/LblBody: New equipment: ", Shot(screen, 4));
+		}
+	}
+
+	[Fact]
+	public void DamageAndCooldowns() {
+		using (var run = Run(edits: new[] { ("enemy", "ENE00001", "HP", "100") })) {
+			var aid = "GridUsableSkillRow#2.OnClickEvent";
+			var screen = run.Play(Taps(NewCharacter, Enter, Slash, "screen", aid, "screen", aid, "screen"));
+			// Slash: Power 1 × (10 + STR 5) = 15; the Slime's Slash: 1 × (10 + 0) = 10.
+			var hit = Shot(screen, 1);
+			Assert.Contains("EnemyBattlerVisual/LblHP: HP 85/100", hit);
+			Assert.Contains("PlayerBattlerVisual/LblHP: HP 110/120", hit);
+			// First Aid (Power 1 × (10 + PIE 2) = 12, cooldown 3) heals and cools down for 3 turns.
+			var healed = Shot(screen, 2);
+			Assert.Contains("PlayerBattlerVisual/LblHP: HP 110/120", healed);
+			Assert.Contains("SkillList/GridList/GridUsableSkillRow(Clone)/LblCooldown: 3", healed);
+			Assert.Contains("This skill is cooling down.", Shot(screen, 3));
+		}
+	}
+}
