@@ -200,8 +200,8 @@ public class StoredCharaData : UniqueStoredData
 	}
 
 	/// <summary>
-	/// Four rooms ahead. A room entered after n rooms of the floor holds the floor's boss with
-	/// n/ForceToBossRoomNum odds (surely from then on), one boss room at a time; else an enemy at
+	/// Four rooms ahead. The floor's n-th room holds its boss with (n/ForceToBossRoomNum)² odds
+	/// (surely from then on), one boss room at a time; else an enemy at
 	/// DefaultEnemyAppearRate/10000 (risky at RiskyEnemyAppearRate %), and a room state of the
 	/// dungeon at RoomStateRandomAppearRate %.
 	/// </summary>
@@ -211,7 +211,8 @@ public class StoredCharaData : UniqueStoredData
 		while (NextRooms.Count < 4) {
 			var room = new StoredRoomData () { RoomColor = UnityEngine.Random.Range (1, 7) };
 			var boss = NextRooms.Any (r => r.NewRoomEvents.Any (e => e.RoomType == "boss"));
-			if (!boss && NumberHelper.Dice (0, v.ForceToBossRoomNum) < ProgressInFloor + NextRooms.Count + 1) {
+			var n = ProgressInFloor + NextRooms.Count + 1;
+			if (!boss && NumberHelper.Dice (0, v.ForceToBossRoomNum * v.ForceToBossRoomNum) < n * n) {
 				room.AddEvent ("boss");
 			} else if (NumberHelper.Dice (0, 10000) < v.DefaultEnemyAppearRate) {
 				room.AddEvent (NumberHelper.Dice (0, 100) < v.RiskyEnemyAppearRate ? "risky" : "battle");
