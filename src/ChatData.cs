@@ -14,7 +14,7 @@ public class ChatData
             uid = user,
             byname = byname,
             body = body,
-            timestamp = DateHelper.Tick(ServerTimeManager.Now()) * 1000f,
+            timestamp = DateHelper.Tick(ServerTimeManager.Now()) * 1000,
         };
     }
 }

@@ -70,7 +70,7 @@ public class DateHelper : ScriptableObject
     {
         // Only the Hours field is shown, so whole days drop out, e.g. 90,061 s (1 d 1 h 1 min 1 s)
         // prints 01:01:01.
-        TimeSpan time = DateTime.Now.AddSeconds(sec) - DateTime.Now;
+        TimeSpan time = TimeSpan.FromSeconds(sec);
         return string.Format("{0}:{1}:{2}", time.Hours.ToString("00"), time.Minutes.ToString("00"), time.Seconds.ToString("00"));
     }
 
