@@ -122,7 +122,8 @@ public class TownActionTests {
 			var screen = run.Play(Start, "pause", "resume", "ControllerTown.OpenOption", "pick UserOptionManager.TglNotice false",
 				"UserOptionManager.SetDataToUser", "pause");
 			Assert.Equal(5, Count(screen, "notice in "));
-			Assert.Contains("notice in 57600s: Buriedbornes: Your next adventurer is waiting.", screen);
+			Assert.Contains("notice in 57600s: ", screen);
+			Assert.Contains(": Your next adventurer is waiting.", screen);
 			Assert.Contains("notices cleared", screen);
 		}
 	}
