@@ -45,7 +45,7 @@ public class ControllerMain : Singleton<ControllerMain>
 	/// <summary>
 	/// The room types played as a battle.
 	/// </summary>
-	static readonly string[] BattleTypes = { "battle", "risky", "boss", "sbattle", "pbattle", "seasonboss", "conquest", "disaster", "d-boss-battle", "boss100-battle", "karma-battle", "jbattle-d" };
+	static readonly string[] BattleTypes = { "battle", "risky", "boss", "sbattle", "pbattle", "seasonboss", "conquest", "disaster", "d-boss-battle", "boss100-battle", "karma-battle", "jbattle-d", "roamer" };
 
 	/// <summary>
 	/// A run starts in an empty room of its floor, four rooms ahead; a run taken up again goes on
@@ -159,6 +159,16 @@ public class ControllerMain : Singleton<ControllerMain>
 	/// </summary>
 	void StartBattle(string type) {
 		var chara = CurrentChara;
+		if (chara.CurrentEnemyBattler == null && (type == "roamer" || type == "karma-battle")) {
+			// Another player's corpse: a random row of the total ranking (its detail); with none
+			// (offline, or no row yet) an enemy row of the room as in a plain battle.
+			EndpointManager.GetRankingRand(DeployManager.Values.ScoreKey, (ok, rows) => {
+				var row = rows == null ? null : rows.FirstOrDefault();
+				chara.CurrentEnemyBattler = row != null ? CorpseEnemy(StoredData.LoadJson<StoredCorpseData>(row.detail).Battler) : NewEnemy(type);
+				StartBattle(type);
+			});
+			return;
+		}
 		if (chara.CurrentEnemyBattler == null) {
 			chara.CurrentEnemyBattler = NewEnemy(type);
 		}
@@ -201,6 +211,19 @@ public class ControllerMain : Singleton<ControllerMain>
 		eb.HP = eb.MaxHP;
 		eb.Shield = eb.MyShield();
 		return eb;
+	}
+
+	/// <summary>
+	/// A corpse's battler as the enemy (no EnemyID): its own level, equips and skills, ready and at full HP.
+	/// </summary>
+	static StoredBattlerData CorpseEnemy(StoredBattlerData b) {
+		b.IsEnemy = true;
+		b.TempParamList.Clear();
+		b.Skills.ForEach(s => { s.ParentIsEnemy = true; s.LastCooldown = 0; });
+		b.SetCurrentParamList();
+		b.HP = b.MaxHP;
+		b.Shield = b.MyShield();
+		return b;
 	}
 
 	/// <summary>

@@ -202,7 +202,8 @@ public class StoredCharaData : UniqueStoredData
 	/// <summary>
 	/// Four rooms ahead. The floor's n-th room holds its boss with (n/ForceToBossRoomNum)² odds
 	/// (surely from then on), one boss room at a time; else an enemy at
-	/// DefaultEnemyAppearRate/10000 (risky at RiskyEnemyAppearRate %), and a room state of the
+	/// DefaultEnemyAppearRate/10000 (a roamer, another player's corpse, at DungeonRoamerRate %, else
+	/// risky at RiskyEnemyAppearRate %), and a room state of the
 	/// dungeon at RoomStateRandomAppearRate %.
 	/// </summary>
 	public void FillNextRooms ()
@@ -215,7 +216,7 @@ public class StoredCharaData : UniqueStoredData
 			if (!boss && NumberHelper.Dice (0, v.ForceToBossRoomNum * v.ForceToBossRoomNum) < n * n) {
 				room.AddEvent ("boss");
 			} else if (NumberHelper.Dice (0, 10000) < v.DefaultEnemyAppearRate) {
-				room.AddEvent (NumberHelper.Dice (0, 100) < v.RiskyEnemyAppearRate ? "risky" : "battle");
+				room.AddEvent (NumberHelper.Dice (0, 100) < v.DungeonRoamerRate ? "roamer" : NumberHelper.Dice (0, 100) < v.RiskyEnemyAppearRate ? "risky" : "battle");
 			}
 			if (!S.N (ThisDungeon ().RoomStates) && NumberHelper.Dice (0, 100) < v.RoomStateRandomAppearRate) {
 				var state = Masters.PickRand (ThisDungeon ().RandomRoomState ());

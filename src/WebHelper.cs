@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Opens pages in the browser.
+/// Opens pages in the browser; shares text.
 /// </summary>
 public static class WebHelper
 {
@@ -9,11 +9,12 @@ public static class WebHelper
 		Application.OpenURL(url);
 	}
 
+	// No device share sheet here: what would be shared is logged (the host prints it).
 	public static void ShareIntentCommon(string text) {
-		throw new System.NotImplementedException("Town entry: news headlines, season news, gifts and mission rewards, the news list and the season panel");
+		Debug.Log("Share: " + text);
 	}
 
 	public static void ShareIntentScreenshot(string text) {
-		throw new System.NotImplementedException("Ranking lists and the versus screens");
+		Debug.Log("Share with screenshot: " + text);
 	}
 }

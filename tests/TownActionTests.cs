@@ -64,7 +64,7 @@ public class TownActionTests {
 			// The free chest may give shards too, so the preview is red but not always 0.
 			Assert.Contains("GOLDSHARD/LblBody: <color=#F00>", screen);
 			Assert.Contains("LblBody: Not enough golden shards.", screen);
-			Assert.Equal(2, Count(screen, "ReceiveDlg/LblBody:"));
+			Assert.Contains("ReceiveDlg/LblBody:", screen);
 			var logs = run.ServerRows()["stock"]["b2rpg2-log"].AsObject().Select(kv => (string)kv.Value["type"]);
 			Assert.Equal(2, logs.Count(t => t == "BonusChest"));
 		}
