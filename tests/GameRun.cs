@@ -94,6 +94,34 @@ public class GameRun : IDisposable {
 		File.WriteAllText(Path.Combine(Home, "server", "server-rows.json"), rows.ToJsonString());
 	}
 
+	/// The game's data/ copied into the home folder, which this run then reads (GAME_DATA_DIR);
+	/// returns its master folder.
+	public string CopyData() {
+		var src = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(src, "data", "master"))) src = Path.GetDirectoryName(src);
+		var data = Path.Combine(Home, "data");
+		foreach (var f in Directory.GetFiles(Path.Combine(src, "data"), "*", SearchOption.AllDirectories)) {
+			var to = Path.Combine(data, Path.GetRelativePath(Path.Combine(src, "data"), f));
+			Directory.CreateDirectory(Path.GetDirectoryName(to));
+			File.Copy(f, to);
+		}
+		Env["GAME_DATA_DIR"] = data;
+		return Path.Combine(data, "master");
+	}
+
+	/// One cell of a master table in the copied data.
+	public static void SetCell(string file, string id, string col, string value) {
+		var t = JsonNode.Parse(File.ReadAllText(file));
+		int n = (int)t["RecordNum"];
+		var keys = new List<string>();
+		foreach (var k in t["KeyList"].AsArray()) keys.Add((string)k);
+		var vals = t["ValueList"].AsArray();
+		int row = 0;
+		while ((string)vals[row] != id) row++;
+		vals[keys.IndexOf(col) * n + row] = value;
+		File.WriteAllText(file, t.ToJsonString());
+	}
+
 	public void Dispose() {
 		try { Directory.Delete(Home, true); } catch (IOException) { }
 	}

@@ -1,5 +1,5 @@
 // A run in the main scene (issue 8): a won battle and its rewards, a defeat ending the run, an escape,
-// a floor cleared, and the damage and cooldown rules. Each test plays on its own copy of data/ (the
+// a floor cleared, a roamer (an earlier run's corpse), and the damage and cooldown rules. Each test plays on its own copy of data/ (the
 // rooms: always an enemy; the enemies as the test needs them).
 using System;
 using System.IO;
@@ -16,34 +16,16 @@ public class RunTests {
 	/// one Slash) comes, no boss (bossAfter rooms for one), Slash has no cooldown; then the test's edits.
 	static GameRun Run(int bossAfter = 1000, params (string table, string id, string col, string value)[] edits) {
 		var run = new GameRun();
-		var src = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(src, "data", "master"))) src = Path.GetDirectoryName(src);
-		var data = Path.Combine(run.Home, "data");
-		foreach (var f in Directory.GetFiles(Path.Combine(src, "data"), "*", SearchOption.AllDirectories)) {
-			var to = Path.Combine(data, Path.GetRelativePath(Path.Combine(src, "data"), f));
-			Directory.CreateDirectory(Path.GetDirectoryName(to));
-			File.Copy(f, to);
-		}
-		var gv = Path.Combine(data, "master", "NewestGameVariables.json");
+		var master = run.CopyData();
+		var gv = Path.Combine(master, "NewestGameVariables.json");
 		var v = JsonNode.Parse(File.ReadAllText(gv));
 		v["DefaultEnemyAppearRate"] = 10000; v["RiskyEnemyAppearRate"] = 0; v["RoomStateRandomAppearRate"] = 0;
-		v["OriginalCaptureRate"] = 0; v["ForceToBossRoomNum"] = bossAfter;
+		v["OriginalCaptureRate"] = 0; v["ForceToBossRoomNum"] = bossAfter; v["DungeonRoamerRate"] = 0;
 		File.WriteAllText(gv, v.ToJsonString());
 		foreach (var e in new[] { ("enemy", "ENE00001", "HP", "10"), ("enemy", "ENE00002", "Rank", "99"), ("enemy", "ENR00001", "Rank", "99"),
 			("skill", "SKL00001", "Cooldown", "0") }.Concat(edits))
-			Set(Path.Combine(data, "master", e.Item1 + ".json"), e.Item2, e.Item3, e.Item4);
-		run.Env["GAME_DATA_DIR"] = data;
+			GameRun.SetCell(Path.Combine(master, e.Item1 + ".json"), e.Item2, e.Item3, e.Item4);
 		return run;
-	}
-
-	static void Set(string file, string id, string col, string value) {
-		var t = JsonNode.Parse(File.ReadAllText(file));
-		int n = (int)t["RecordNum"];
-		var keys = t["KeyList"].AsArray().Select(k => (string)k).ToList();
-		var vals = t["ValueList"].AsArray();
-		int row = Enumerable.Range(0, n).First(r => (string)vals[r] == id);
-		vals[keys.IndexOf(col) * n + row] = value;
-		File.WriteAllText(file, t.ToJsonString());
 	}
 
 	static string[] Taps(params object[] parts) {
@@ -116,6 +98,27 @@ public class RunTests {
 			Assert.Contains("SCORE/LblBody: <color=#FFF>500</color>", cleared);
 			Assert.Contains("ToastManager/GOPanel/LblBody: Learned ", cleared);
 			Assert.Contains("ToastManager/GOPanel/LblBody: New equipment: ", Shot(screen, 4));
+		}
+	}
+
+	[Fact]
+	public void ARoamerIsTheCorpseOfAnEarlierRun() {
+		using (var run = Run(edits: new[] { ("enemy", "ENE00001", "HP", "100"), ("enemy", "ENE00001", "MiscState", "[\"STR,500\"]") })) {
+			var prefs = Path.Combine(run.Home, "playerprefs.json");
+			File.WriteAllText(prefs, "{\"ints\":{\"PlatformLogin\":1}}");
+			var dead = System.Text.RegularExpressions.Regex.Match(run.Play(Taps(NewCharacter, Enter, Slash, "DialogManager.CloseDialog")), "(\\S+) fell on 1F").Groups[1].Value;
+			// A new device on the same server: every enemy is a roamer, and Slash (Power 10) fells it at once.
+			File.Delete(prefs);
+			var master = Path.Combine(run.Home, "data", "master");
+			var gv = Path.Combine(master, "NewestGameVariables.json");
+			File.WriteAllText(gv, File.ReadAllText(gv).Replace("\"DungeonRoamerRate\":0", "\"DungeonRoamerRate\":100"));
+			GameRun.SetCell(Path.Combine(master, "skill.json"), "SKL00001", "DataJson", "[{\"Type\": \"Attack\", \"Power\": \"10\", \"Relate\": \"STR\"}]");
+			var screen = run.Play(Taps(NewCharacter, "screen", Enter, "screen", Slash, "screen"));
+			Assert.Contains("Type0/LblName: Corpse", Shot(screen, 1));
+			Assert.Contains("EnemyBattlerVisual/LblName: " + dead + " Lv1", Shot(screen, 2));
+			Assert.Contains("EnemyBattlerVisual/LblHP: HP 120/120", Shot(screen, 2));
+			// A win: 1 FoD for the floor and GainFoDByVersus (5) for the roamer.
+			Assert.Contains("FLAGOFDEATH/LblBody: 6", Shot(screen, 3));
 		}
 	}
 

@@ -58,13 +58,15 @@ public class TownActionTests {
 	[Fact]
 	public void TheBonusChestIsFreeOnceThenCostsShards() {
 		using (var run = Ready(s => { s["FreeVals"]["FreeChestPoss"] = new JsonObject { ["gain"] = 1, ["used"] = 0 }; s["GoldenShard"]["gain"] = 10; })) {
+			// Only the Flags of Death reward is drawn, so no chest gives shards back.
+			var master = run.CopyData();
+			foreach (var id in new[] { "ADG00001", "ADG00002" }) GameRun.SetCell(System.IO.Path.Combine(master, "adsgift.json"), id, "Rank", "0");
 			var screen = run.Play(Start, "ControllerTown.OnClickBonusChest", "ConfirmManager.CloseDialog true", "ReceiveDialogManager.OnClose",
 				"ControllerTown.OnClickBonusChest", "ConfirmManager.CloseDialog true", "ReceiveDialogManager.OnClose", "ControllerTown.OnClickBonusChest");
 			Assert.Contains("Free Chest Tickets: 1→0", screen);
-			// The free chest may give shards too, so the preview is red but not always 0.
-			Assert.Contains("GOLDSHARD/LblBody: <color=#F00>", screen);
+			Assert.Contains("GOLDSHARD/LblBody: <color=#F00>0</color>", screen);
 			Assert.Contains("LblBody: Not enough golden shards.", screen);
-			Assert.Contains("ReceiveDlg/LblBody:", screen);
+			Assert.Contains("ReceiveDlg/LblBody: 50 Flags of Death", screen);
 			var logs = run.ServerRows()["stock"]["b2rpg2-log"].AsObject().Select(kv => (string)kv.Value["type"]);
 			Assert.Equal(2, logs.Count(t => t == "BonusChest"));
 		}
