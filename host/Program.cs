@@ -17,8 +17,7 @@ namespace Host {
 			if (string.IsNullOrEmpty(port)) port = "18080";
 			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_URL")))
 				Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port + "/");
-			if (Environment.GetEnvironmentVariable("GAME_NO_SERVER") != "1")
-				GameServerStandIn.GameServer.Start(int.Parse(port), Path.Combine(home, "server"));
+			GameServerStandIn.GameServer.Start(int.Parse(port), Path.Combine(home, "server"));
 			try {
 				Scenes.Register();
 				var screen = new ScreenPrinter(Console.Out);
@@ -42,7 +41,7 @@ namespace Host {
 				}
 				if (Engine.QuitRequested) Console.WriteLine("(quit)");
 			} finally {
-				if (Environment.GetEnvironmentVariable("GAME_NO_SERVER") != "1") GameServerStandIn.GameServer.Stop();
+				GameServerStandIn.GameServer.Stop();
 			}
 			return 0;
 		}
