@@ -42,7 +42,8 @@ namespace Host {
 			var fields = SerializedFields(c.GetType()).OrderBy(f => f.Name != "GOPanel").ToList();
 			Transform under = c.transform;
 			foreach (var f in fields) {
-				if (f.GetValue(c) != null && !(f.GetValue(c) is UnityEngine.Object o && o == null)) continue;
+				var v = f.GetValue(c);
+				if (v is UnityEngine.Object o ? o != null : v != null) continue;
 				var t = f.FieldType;
 				if (t == typeof(PlayMakerFSM)) {
 					// The FSM sits on the object whose methods its states call.
@@ -70,12 +71,6 @@ namespace Host {
 			var c = Make(rowType, rowType.Name, parent);
 			c.gameObject.SetActive(false);
 			return c.gameObject;
-		}
-
-		public static void Set(object target, string field, object value) {
-			var f = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (f == null) throw new ArgumentException(target.GetType().Name + " has no field " + field);
-			f.SetValue(target, value);
 		}
 
 		public static object Get(object target, string field) {

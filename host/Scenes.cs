@@ -109,8 +109,7 @@ namespace Host {
 				var t = v is GameObject go ? go.transform : ((Component)v).transform;
 				t.SetParent(panels[kv.Value].transform, false);
 			}
-			Hide(town, "GOGrandMenu", "GONewsList", "BtnExit");
-			Hide(town, "ReceiveDlg");
+			Hide(town, "GOGrandMenu", "GONewsList", "BtnExit", "ReceiveDlg");
 			town.CharaList.RowPrefab = Prefab(typeof(GridSelectCharaRow), town.CharaList.transform);
 			Headers(town, LblHeaderSoulstone.LblType.SOULSTONE, LblHeaderSoulstone.LblType.FLAGOFDEATH,
 				LblHeaderSoulstone.LblType.GOLDSHARD, LblHeaderSoulstone.LblType.SEASON);
@@ -138,7 +137,6 @@ namespace Host {
 			TownMissions(town, panels);
 			TownDicts(town, panels);
 			TownRanking(town, panels);
-			TownSmallParts(town, panels);
 		}
 		static partial void TownAccounts(ControllerTown town, GameObject[] panels);
 		static partial void TownEntry(ControllerTown town, GameObject[] panels);
@@ -148,6 +146,5 @@ namespace Host {
 		static partial void TownMissions(ControllerTown town, GameObject[] panels);
 		static partial void TownDicts(ControllerTown town, GameObject[] panels);
 		static partial void TownRanking(ControllerTown town, GameObject[] panels);
-		static partial void TownSmallParts(ControllerTown town, GameObject[] panels);
 	}
 }

@@ -27,11 +27,11 @@ namespace Host {
 			foreach (var go in Engine.AllObjects()) {
 				if (!go.activeInHierarchy) continue;
 				// An open dialog or panel shows even before its labels have text.
-				if (go.name.StartsWith("GOPanel") || go.name.StartsWith("Panel")) now[PathOf(go.transform)] = "(open)";
+				var key = PathOf(go.transform);
+				if (go.name.StartsWith("GOPanel") || go.name.StartsWith("Panel")) now[key] = "(open)";
 				var lbl = go.GetComponent<UnityEngine.UI.Text>();
 				var text = lbl != null && lbl.enabled ? lbl.text : ValueOf(go);
 				if (string.IsNullOrEmpty(text)) continue;
-				var key = PathOf(go.transform);
 				var k = key; var n = 2;
 				while (now.ContainsKey(k)) k = key + "#" + n++;
 				now[k] = text.Replace("\n", "\\n");

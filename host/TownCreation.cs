@@ -11,13 +11,13 @@ namespace Host {
 			c.TxtsNameEn = new TextAsset("Alan,Bella,Cedric,Dana,Edgar,Fiona");
 			c.TxtsNameJp = new TextAsset("アラン,ベラ,セドリック,ダナ,エドガー,フィオナ");
 			// Each line holds its dropdown, icon and row.
-			CreationUnder(c.GOFood, c.DDFood, c.ImgIconFood, c.FoodRow);
-			CreationUnder(c.GOAmulet, c.DDAmulet, c.ImgIconAmulet, c.AmulRow);
-			CreationUnder(c.GODungeon, c.LblDistDungeon);
+			Under(c.GOFood, c.DDFood, c.ImgIconFood, c.FoodRow);
+			Under(c.GOAmulet, c.DDAmulet, c.ImgIconAmulet, c.AmulRow);
+			Under(c.GODungeon, c.LblDistDungeon);
 			// The pickers: each grid inside its list panel, hidden until opened.
-			CreationUnder(c.GOListjob, c.GridListJob);
-			CreationUnder(c.GOListCommon, c.LblSelListHeader, c.GridListOther);
-			CreationUnder(c.GOListDungeon, c.GridListDungeon);
+			Under(c.GOListjob, c.GridListJob);
+			Under(c.GOListCommon, c.LblSelListHeader, c.GridListOther);
+			Under(c.GOListDungeon, c.GridListDungeon);
 			c.GridListJob.RowPrefab = Prefab(typeof(GridSelectJobRow), c.GridListJob.transform);
 			c.GridListOther.RowPrefab = Prefab(typeof(GridAnyDictRow), c.GridListOther.transform);
 			c.GridListDungeon.RowPrefab = Prefab(typeof(GridDungeonRow), c.GridListDungeon.transform);
@@ -36,7 +36,8 @@ namespace Host {
 			Hide(c, "GOListjob", "GOListCommon", "GOListDungeon", "StatusList");
 		}
 
-		static void CreationUnder(GameObject parent, params Component[] children) {
+		/// Moves the children under parent, in order.
+		static void Under(GameObject parent, params Component[] children) {
 			foreach (var ch in children) ch.transform.SetParent(parent.transform, false);
 		}
 	}

@@ -11,19 +11,16 @@ namespace Host {
 
 			var lab = Make<TownLabManager>("TownLabManager", panel);
 			// The doctor and the currency sit on the lab screen, outside the detail panel.
-			foreach (Component c in new Component[] { lab.ImgDoc, lab.ImgIconDoF, lab.LblCurrency, lab.LblDiscountDetail }) c.transform.SetParent(lab.transform, false);
+			Under(lab.gameObject, lab.ImgDoc, lab.ImgIconDoF, lab.LblCurrency, lab.LblDiscountDetail);
 			lab.LabDetail.Rows.RowPrefab = Prefab(typeof(GridParamRow), lab.LabDetail.Rows.transform);
 			// The job dropdown calls OnChangeDDJob, as the scene's event does.
 			lab.DDJobs.onValueChanged.AddListener(i => lab.OnChangeDDJob());
 			Hide(lab, "GOPanel");
 
 			var lab2 = Make<TownNewLabManager>("TownNewLabManager", panel);
-			lab2.ListPoss.transform.SetParent(lab2.GOPoss.transform, false);
-			lab2.BtnSortPoss.transform.SetParent(lab2.GOPoss.transform, false);
-			lab2.LblJob.transform.SetParent(lab2.GORemodel.transform, false);
-			lab2.LabDetail.transform.SetParent(lab2.GORemodel.transform, false);
-			lab2.GOFreeLab.transform.SetParent(lab2.GORemodel.transform, false);
-			lab2.ListSelectJob.transform.SetParent(lab2.GOSelectJob.transform, false);
+			Under(lab2.GOPoss, lab2.ListPoss, lab2.BtnSortPoss);
+			Under(lab2.GORemodel, lab2.LblJob, lab2.LabDetail, lab2.GOFreeLab.transform);
+			Under(lab2.GOSelectJob, lab2.ListSelectJob);
 			lab2.ListPoss.RowPrefab = Prefab(typeof(GridLabPartsRow), lab2.ListPoss.transform);
 			lab2.ListSelectJob.RowPrefab = Prefab(typeof(GridSelectJobRow), lab2.ListSelectJob.transform);
 			lab2.LabDetail.Rows.RowPrefab = Prefab(typeof(GridParamRow), lab2.LabDetail.Rows.transform);

@@ -22,12 +22,12 @@ public class EPRowDataForStock
 
 	public static EPRowDataForStock NewInstance (string open_key, string poster, string type, string body, DateTime updated)
 	{
-		return new EPRowDataForStock () { open_key = open_key, poster = poster, type = type, body = body, updated = updated };
+		return NewInstance (open_key, poster, type, body, 0, updated);
 	}
 
 	public static EPRowDataForStock NewInstance (string open_key, string poster, string type, double amount, DateTime updated)
 	{
-		return new EPRowDataForStock () { open_key = open_key, poster = poster, type = type, value = amount, updated = updated };
+		return NewInstance (open_key, poster, type, string.Empty, amount, updated);
 	}
 
 	public static EPRowDataForStock NewInstance (string open_key, string poster, string type, string body, double value, DateTime updated)

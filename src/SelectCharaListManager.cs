@@ -15,10 +15,9 @@ public class SelectCharaListManager : GridPanelBase
 			if (chara.CharaBattler != null && chara.CharaBattler.IsDead()) {
 				continue;
 			}
-			var target = chara;
 			list.Add(new GridSelectCharaRow.SelectCharaRowData() {
-				ThisChara = target,
-				OnTapEvent = (t, row) => Singleton<ControllerTown>.Instance.OnClickSelectChara(target)
+				ThisChara = chara,
+				OnTapEvent = (t, row) => Singleton<ControllerTown>.Instance.OnClickSelectChara(chara)
 			});
 		}
 		list.Add(new GridSelectCharaRow.SelectCharaRowData() {

@@ -68,6 +68,6 @@ public static class ServerTimeManager
 	/// </summary>
 	public static DateTime CurrentSystemDay()
 	{
-		return CurrentTime().AddHours(-5).Date;
+		return DateHelper.CurrentDate(CurrentTime());
 	}
 }

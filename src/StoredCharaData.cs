@@ -65,8 +65,9 @@ public class StoredCharaData : UniqueStoredData
 		}
 		var food = Masters.GetByID (foodID);
 		var lasting = (food != null ? food.FoodStateIn () : new List<StoredStateData> ()).Concat (Singleton<UserData>.Instance.GetRemodelList (job).States).ToList ();
-		if (UserData.GetNextBonus () != null) {
-			lasting.Add (UserData.GetNextBonus ());
+		var bonus = UserData.GetNextBonus ();
+		if (bonus != null) {
+			lasting.Add (bonus);
 		}
 		lasting.ForEach (st => b.AddFoodParam (st.ParamKey, st.value));
 		b.SetEquipParamList ();
@@ -209,6 +210,7 @@ public class StoredCharaData : UniqueStoredData
 	public void FillNextRooms ()
 	{
 		var v = Masters.Values;
+		var dungeon = ThisDungeon ();
 		while (NextRooms.Count < 4) {
 			var room = new StoredRoomData () { RoomColor = UnityEngine.Random.Range (1, 7) };
 			var boss = NextRooms.Any (r => r.NewRoomEvents.Any (e => e.RoomType == "boss"));
@@ -218,8 +220,8 @@ public class StoredCharaData : UniqueStoredData
 			} else if (NumberHelper.Dice (0, 10000) < v.DefaultEnemyAppearRate) {
 				room.AddEvent (NumberHelper.Dice (0, 100) < v.DungeonRoamerRate ? "roamer" : NumberHelper.Dice (0, 100) < v.RiskyEnemyAppearRate ? "risky" : "battle");
 			}
-			if (!S.N (ThisDungeon ().RoomStates) && NumberHelper.Dice (0, 100) < v.RoomStateRandomAppearRate) {
-				var state = Masters.PickRand (ThisDungeon ().RandomRoomState ());
+			if (!S.N (dungeon.RoomStates) && NumberHelper.Dice (0, 100) < v.RoomStateRandomAppearRate) {
+				var state = Masters.PickRand (dungeon.RandomRoomState ());
 				room.RoomState = state != null ? (int)state.Order : 0;
 			}
 			NextRooms.Add (room);

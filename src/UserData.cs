@@ -146,7 +146,7 @@ public class UserData : Singleton<UserData>
 			}
 		}
 		if (old.JobList != null) {
-			old.JobList.Where (id => d.JobDataByID (id) == null).ToList ().ForEach (id => d.JobList.Gain (new StoredJobData () { ID = id }));
+			old.JobList.ForEach (id => d.JobList.Gain (new StoredJobData () { ID = id }));
 		}
 		return d;
 	}
@@ -203,6 +203,11 @@ public class UserData : Singleton<UserData>
 		});
 	}
 
+	static string SectionKey (string section)
+	{
+		return S.F ("{0}:{1}:{2}", UserID, section, UserPS);
+	}
+
 	static void PostSections (UnityAction<bool> OnEnd)
 	{
 		if (!DeployManager.HasInternet) {
@@ -212,7 +217,7 @@ public class UserData : Singleton<UserData>
 		var table = DeployManager.Values.StockServerStock;
 		var pos = new EPDataForPostStock ();
 		foreach (var k in SECTIONS) {
-			pos.AddPostPut (table, EPRowDataForStock.NewInstance (S.F ("{0}:{1}:{2}", UserID, k, UserPS), UserID, k, ThisData.JsonByKey (k), DeployManager.ServerTime));
+			pos.AddPostPut (table, EPRowDataForStock.NewInstance (SectionKey (k), UserID, k, ThisData.JsonByKey (k), DeployManager.ServerTime));
 		}
 		GameServerHelper.PostStock (pos, t => AsyncManager.RunBoolReturn (OnEnd, t));
 	}
@@ -226,7 +231,7 @@ public class UserData : Singleton<UserData>
 		var table = DeployManager.Values.StockServerStock;
 		var eps = new EPDataForGetStock ();
 		foreach (var k in SECTIONS) {
-			eps.AddGet (table, S.F ("{0}:{1}:{2}", UserID, k, UserPS));
+			eps.AddGet (table, SectionKey (k));
 		}
 		GameServerHelper.GetStock (eps, (t, res) => {
 			if (!t || res [table].Count <= 0) {
@@ -304,9 +309,9 @@ public class UserData : Singleton<UserData>
 	public static void SetStrKey (string key, bool on)
 	{
 		if (on) {
-			ThisData.StrSet.Gain (key);
+			SetStrKey (key);
 		} else {
-			ThisData.StrSet.Lose (key);
+			RemoveStrKey (key);
 		}
 	}
 
@@ -327,7 +332,7 @@ public class UserData : Singleton<UserData>
 
 	public static double GetFreeValue (string key)
 	{
-		return ThisData.FreeVals.Amount (key);
+		return FreeVal (key);
 	}
 
 	public static void SetFreeValue (string key, double value)
@@ -338,10 +343,10 @@ public class UserData : Singleton<UserData>
 	// A seed kept until reset: rolled when there is none.
 	public static double GetDiceFreeValue (string key)
 	{
-		if (ThisData.FreeVals.Amount (key) == 0) {
-			ThisData.FreeVals.Set (key, UnityEngine.Random.Range (1, 1000000));
+		if (FreeVal (key) == 0) {
+			SetFreeValue (key, UnityEngine.Random.Range (1, 1000000));
 		}
-		return ThisData.FreeVals.Amount (key);
+		return FreeVal (key);
 	}
 
 	public static void ResetDiceFreeValue (string key)
@@ -989,7 +994,7 @@ public class UserData : Singleton<UserData>
 
 	public void AddNewLabParts (ExMasterData parts)
 	{
-		Data2.PossLabParts.Add (parts.StateFromThis ());
+		AddNewLabParts (parts.StateFromThis ());
 	}
 
 	public void AddNewLabParts (StoredStateData parts)

@@ -14,13 +14,6 @@ public static class ES2
 
 	public static bool Exists(string identifier) => File.Exists(FileOf(identifier));
 
-	// LitJson reads and writes only an object or array at the top, so the value sits in a one-element array: ["..."].
+	// LitJson reads only an object or array at the top, so the value sits in a one-element array: ["..."].
 	public static T Load<T>(string identifier) => JsonMapper.ToObject<T[]>(File.ReadAllText(FileOf(identifier)))[0];
-
-	public static void Save<T>(T param, string identifier)
-	{
-		string file = FileOf(identifier);
-		Directory.CreateDirectory(Path.GetDirectoryName(file));
-		File.WriteAllText(file, JsonMapper.ToJson(new T[] { param }));
-	}
 }

@@ -10,7 +10,6 @@ namespace HutongGames.PlayMaker {
 		public virtual void Reset() {}
 		public virtual void OnEnter() {}
 		public virtual void OnUpdate() {}
-		public virtual void OnExit() {}
 		public void Finish() { Finished = true; }
 	}
 

@@ -6,7 +6,6 @@ using HutongGames.PlayMaker;
 public class PlayMakerFSM : MonoBehaviour {
 	Fsm fsm;
 	public Fsm Fsm { get { if (fsm == null) fsm = new Fsm { Owner = this }; return fsm; } }
-	public string FsmName { get { return Fsm.Name; } set { Fsm.Name = value; } }
 	public string ActiveStateName { get { return Fsm.ActiveStateName; } }
 
 	void Start() { if (!Fsm.Started && Fsm.StartState != null) Fsm.Start(); }
@@ -55,7 +54,6 @@ namespace HutongGames.PlayMaker {
 			string to = null;
 			if (ActiveState == null || !ActiveState.transitions.TryGetValue(eventName, out to)) globalTransitions.TryGetValue(eventName, out to);
 			if (to == null) return;
-			if (ActiveState != null) foreach (FsmStateAction a in ActiveState.Actions) a.OnExit();
 			Enter(states[to]);
 		}
 

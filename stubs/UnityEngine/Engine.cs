@@ -1,5 +1,5 @@
 // Stand-in for the Unity player loop (engine, not rebuilt): scenes built by registered builders, the frame order, the engine
-// clock, message dispatch by reflection, coroutines, invokes, end-of-frame destroys, and the idle check the host waits on.
+// clock, message dispatch by reflection, coroutines, end-of-frame destroys, and the idle check the host waits on.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,12 +15,7 @@ namespace UnityEngine {
 		public static readonly List<string> Log = new List<string>();
 		public static readonly List<string> OpenedUrls = new List<string>();
 		public static string DataPath = Path.GetFullPath(Environment.GetEnvironmentVariable("GAME_HOME") ?? ".gamehome");
-		public static bool Offline;
 		public static bool QuitRequested;
-		public static RuntimePlatform Platform = RuntimePlatform.Android;
-		public static SystemLanguage Language = SystemLanguage.English;
-
-		internal class Invocation { public MonoBehaviour owner; public string name; public double due; public float repeat; }
 
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		internal static string pendingScene, activeScene = "";
@@ -28,21 +23,16 @@ namespace UnityEngine {
 		internal static readonly List<GameObject> roots = new List<GameObject>();
 		internal static readonly List<Behaviour> behaviours = new List<Behaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		internal static readonly List<Invocation> invokes = new List<Invocation>();
 		internal static readonly List<KeyValuePair<Object, double>> destroys = new List<KeyValuePair<Object, double>>();
-		internal static double time, unscaledTime;
+		internal static double time;
 		internal static int frameCount, building;
-		internal static float timeScale = 1f;
-		internal static bool IsOffline { get { return Offline || Environment.GetEnvironmentVariable("GAME_OFFLINE") == "1"; } }
+		internal static bool IsOffline { get { return Environment.GetEnvironmentVariable("GAME_OFFLINE") == "1"; } }
 
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
 
-		/// Behaviours whose coroutines loop for ever (a clock): they don't keep the game busy.
-		public static readonly HashSet<System.Type> Background = new HashSet<System.Type>();
-
 		public static bool IsIdle {
 			get {
-				return pendingScene == null && coroutines.All(c => c.owner != null && Background.Contains(c.owner.GetType())) && invokes.Count == 0 && destroys.Count == 0
+				return pendingScene == null && coroutines.Count == 0 && destroys.Count == 0
 					&& !behaviours.Any(b => !b.started && b.awoken && !b.destroyed && b.isActiveAndEnabled) && BusyChecks.All(c => !c());
 			}
 		}
@@ -60,19 +50,10 @@ namespace UnityEngine {
 			foreach (var b in behaviours.ToList())
 				if (!b.started && b.awoken && !b.destroyed && b.isActiveAndEnabled) {
 					b.started = true;
-					if (Call(b, FindMethod(b.GetType(), "Start", 0), null) is IEnumerator r && b is MonoBehaviour m) StartCo(m, r, null);
+					if (Call(b, FindMethod(b.GetType(), "Start", 0), null) is IEnumerator r && b is MonoBehaviour m) StartCo(m, r);
 				}
 			Each("Update");
 			RunCoroutines(false);
-			foreach (var i in invokes.ToList()) {
-				if (!invokes.Contains(i)) continue;
-				if (i.owner.destroyed) { invokes.Remove(i); continue; }
-				if (time + 1e-6 < i.due) continue;
-				if (i.repeat > 0) i.due += i.repeat; else invokes.Remove(i);
-				var m = FindMethod(i.owner.GetType(), i.name, 0);
-				if (m == null) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.name + " couldn't be called.");
-				else Call(i.owner, m, null);
-			}
 			Each("LateUpdate");
 			foreach (var h in FrameHooks.ToList()) try { h(); } catch (Exception e) { Debug.LogException(e); }
 			Each("OnGUI");
@@ -80,8 +61,7 @@ namespace UnityEngine {
 			foreach (var d in destroys.ToList())
 				if (d.Value <= time + 1e-6) { destroys.Remove(d); DestroyNow(d.Key); }
 			behaviours.RemoveAll(b => b.destroyed);
-			unscaledTime += FrameStep;
-			time += FrameStep * timeScale;
+			time += FrameStep;
 			frameCount++;
 		}
 
@@ -115,17 +95,17 @@ namespace UnityEngine {
 				if (b.awoken && !b.destroyed && b.go.activeInHierarchy) Call(b, FindMethod(b.GetType(), "OnApplicationPause", 1), new object[] { paused });
 		}
 
-		/// <summary>Makes Input.GetKeyDown(key) and GetKey(key) true during the next frame (and GetKeyUp the frame after).</summary>
+		/// <summary>Makes Input.GetKeyDown(key) true during the next frame.</summary>
 		public static void PressKey(KeyCode key) { Input.queued.Add(key); }
 
-		/// <summary>For tests: destroys everything (DontDestroyOnLoad too), drops coroutines, invokes and a pending load, resets the
-		/// clock, input, screen, settings, Log, OpenedUrls and the PlayerPrefs cache. Registered scenes, FrameHooks and BusyChecks stay.</summary>
+		/// <summary>For tests: destroys everything (DontDestroyOnLoad too), drops coroutines and a pending load, resets the
+		/// clock, input, screen, Log, OpenedUrls and the PlayerPrefs cache. Registered scenes, FrameHooks and BusyChecks stay.</summary>
 		public static void Reset() {
 			foreach (var r in roots.ToList()) DestroyNow(r);
-			roots.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear();
+			roots.Clear(); behaviours.Clear(); coroutines.Clear(); destroys.Clear();
 			pendingScene = null; pendingOp = null; activeScene = "";
-			time = unscaledTime = 0; frameCount = 0; timeScale = 1f; building = 0;
-			Log.Clear(); OpenedUrls.Clear(); Offline = false; QuitRequested = false;
+			time = 0; frameCount = 0; building = 0;
+			Log.Clear(); OpenedUrls.Clear(); QuitRequested = false;
 			Input.Reset(); Screen.Reset(); PlayerPrefs.ResetCache(); WWW.CompletePending();
 		}
 
@@ -176,7 +156,7 @@ namespace UnityEngine {
 			if (b.destroyed) return;
 			if (b.onEnabled) { b.onEnabled = false; Send(b, "OnDisable"); }
 			if (b.awoken) Send(b, "OnDestroy");
-			if (b is MonoBehaviour m) { StopCos(x => x.owner == m); invokes.RemoveAll(i => i.owner == m); }
+			if (b is MonoBehaviour m) StopCos(x => x.owner == m);
 			b.destroyed = true;
 		}
 
@@ -218,8 +198,8 @@ namespace UnityEngine {
 		}
 
 		// ---- coroutines ----
-		internal static Coroutine StartCo(MonoBehaviour owner, IEnumerator routine, string methodName) {
-			var c = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+		internal static Coroutine StartCo(MonoBehaviour owner, IEnumerator routine) {
+			var c = new Coroutine { owner = owner };
 			c.stack.Push(routine);
 			coroutines.Add(c);
 			Advance(c);

@@ -5,17 +5,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
 	public static class Time {
-		public static float time { get { return (float)Engine.time; } }
-		public static float unscaledTime { get { return (float)Engine.unscaledTime; } }
-		public static float realtimeSinceStartup { get { return (float)Engine.unscaledTime; } }
-		public static float deltaTime { get { return Engine.FrameStep * Engine.timeScale; } }
-		public static float unscaledDeltaTime { get { return Engine.FrameStep; } }
-		public static int frameCount { get { return Engine.frameCount; } }
-		public static float timeScale { get { return Engine.timeScale; } set { Engine.timeScale = value; } }
+		public static float realtimeSinceStartup { get { return (float)Engine.time; } }
+		public static float deltaTime { get { return Engine.FrameStep; } }
 	}
 
 	public static class Debug {
-		public static bool isDebugBuild { get { return true; } }
 		static string Str(object message) { return message == null ? "Null" : message.ToString(); }
 		public static void Log(object message) { Engine.Log.Add(Str(message)); }
 		public static void Log(object message, Object context) { Log(message); }
@@ -24,10 +18,6 @@ namespace UnityEngine {
 		public static void LogError(object message) { Engine.Log.Add("Error: " + Str(message)); }
 		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Engine.Log.Add("Exception: " + exception); }
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 	}
 
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
@@ -41,19 +31,13 @@ namespace UnityEngine {
 	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32 }
 
 	public static class Application {
-		public static RuntimePlatform platform { get { return Engine.Platform; } }
-		public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
-		public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor; } }
-		public static bool isPlaying { get { return true; } }
+		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static NetworkReachability internetReachability {
 			get { return Engine.IsOffline ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; }
 		}
-		public static SystemLanguage systemLanguage { get { return Engine.Language; } }
-		public static string persistentDataPath { get { return Engine.DataPath; } }
+		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static string dataPath { get { return Engine.DataPath; } }
-		public static string version { get { return "1.0"; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 		public static void OpenURL(string url) { Engine.OpenedUrls.Add(url); }
 		public static void Quit() { Engine.QuitRequested = true; }
 	}
@@ -61,26 +45,20 @@ namespace UnityEngine {
 	public static class Screen {
 		public static int width { get; private set; } = 720;
 		public static int height { get; private set; } = 1280;
-		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-		public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
-		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) { SetResolution(width, height, fullscreen); }
-		internal static void Reset() { width = 720; height = 1280; sleepTimeout = SleepTimeout.SystemSetting; }
+		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) { Screen.width = width; Screen.height = height; }
+		internal static void Reset() { width = 720; height = 1280; }
 	}
 
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 	public static class QualitySettings { public static int vSyncCount { get; set; } = 1; }
 	public static class Caching { public static bool ClearCache() { return true; } }
 
 	public static class Input {
-		internal static HashSet<KeyCode> queued = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-		internal static void NextFrame() { up = down; down = queued; queued = new HashSet<KeyCode>(); }
-		internal static void Reset() { queued.Clear(); down.Clear(); up.Clear(); }
+		internal static HashSet<KeyCode> queued = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
+		internal static void NextFrame() { down = queued; queued = new HashSet<KeyCode>(); }
+		internal static void Reset() { queued.Clear(); down.Clear(); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKey(KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 		public static bool GetMouseButtonDown(int button) { return false; }
 		public static int touchCount { get { return 0; } }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
 	}
 
 	// Inspector attributes: they only mark fields and classes.

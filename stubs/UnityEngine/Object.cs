@@ -26,10 +26,8 @@ namespace UnityEngine {
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original, null); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-		public static Object Instantiate(Object original) { return Instantiate(original, null); }
-		public static Object Instantiate(Object original, Transform parent) {
+		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original); }
+		static Object Clone(Object original) {
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject src = original is GameObject g ? g : original is Component c ? c.gameObject : null;
 			if (src == null) { var o = (Object)original.MemberwiseClone(); o.name = original.name + "(Clone)"; return o; }
@@ -37,17 +35,15 @@ namespace UnityEngine {
 			GameObject clone = CloneTree(src, map);
 			clone.name = src.name + "(Clone)";
 			foreach (var comp in map.Values.OfType<Component>().Where(x => !(x is Transform)).ToList()) Remap(comp, map);
-			if (parent != null) clone.transform.SetParent(parent, false);
 			if (clone.activeInHierarchy) Engine.Activate(clone);
 			return map[original];
 		}
 
 		static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map) {
-			var go = new GameObject(src.name) { tag = src.tag, layer = src.layer };
+			var go = new GameObject(src.name);
 			go.active = src.active;
 			Transform st = src.transform, t = go.transform;
 			t.localPosition = st.localPosition; t.localRotation = st.localRotation; t.localScale = st.localScale;
-			if (st is RectTransform sr && t is RectTransform r) r.sizeDelta = sr.sizeDelta;
 			map[src] = go; map[st] = t;
 			foreach (var c in src.components) {
 				if (c is Transform) continue;
@@ -87,8 +83,7 @@ namespace UnityEngine {
 			return v;
 		}
 
-		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-		public static void Destroy(Object obj, float t) { if (obj != null) Engine.destroys.Add(new KeyValuePair<Object, double>(obj, Engine.time + t)); }
+		public static void Destroy(Object obj) { if (obj != null) Engine.destroys.Add(new KeyValuePair<Object, double>(obj, Engine.time)); }
 		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target) {
 			GameObject go = target is GameObject g ? g : target is Component c ? c.gameObject : null;

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine's Transform and RectTransform (engine, not rebuilt): parent and ordered children, local and world
 // position/rotation/scale, Find by path, sibling order; enumerating a Transform yields its child Transforms.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +14,6 @@ namespace UnityEngine {
 		public Vector3 localScale { get; set; } = Vector3.one;
 
 		public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
-		public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
@@ -33,7 +31,6 @@ namespace UnityEngine {
 			if (was && !now) Engine.Deactivate(go);
 			else if (!was && now) Engine.Activate(go);
 		}
-		public void DetachChildren() { foreach (var c in children.ToList()) c.SetParent(null); }
 
 		Vector3 lossyScale { get { return m_Parent == null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale); } }
 		public Vector3 position {
@@ -51,7 +48,6 @@ namespace UnityEngine {
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public void Rotate(float xAngle, float yAngle, float zAngle) { localRotation = localRotation * Quaternion.Euler(xAngle, yAngle, zAngle); }
-		public void Rotate(Vector3 eulers) { Rotate(eulers.x, eulers.y, eulers.z); }
 
 		public Transform Find(string n) {
 			Transform t = this;
@@ -62,13 +58,10 @@ namespace UnityEngine {
 			return t;
 		}
 
-		public int GetSiblingIndex() { return m_Parent != null ? m_Parent.children.IndexOf(this) : Engine.roots.IndexOf(go); }
-		public void SetSiblingIndex(int index) {
-			if (m_Parent != null) Move(m_Parent.children, this, index); else Move(Engine.roots, go, index);
+		public void SetAsFirstSibling() {
+			if (m_Parent != null) { m_Parent.children.Remove(this); m_Parent.children.Insert(0, this); }
+			else { Engine.roots.Remove(go); Engine.roots.Insert(0, go); }
 		}
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		static void Move<T>(List<T> list, T item, int index) { list.Remove(item); list.Insert(Math.Clamp(index, 0, list.Count), item); }
 	}
 
 	public sealed class RectTransform : Transform {
@@ -76,6 +69,5 @@ namespace UnityEngine {
 			get { return new Vector2(localPosition.x, localPosition.y); }
 			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
 		}
-		public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
 	}
 }

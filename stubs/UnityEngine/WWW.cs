@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine {
 	public class WWW : CustomYieldInstruction, IDisposable {
-		class Result { public byte[] body; public string error; public Dictionary<string, string> headers; }
+		class Result { public byte[] body; public string error; }
 		static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 		static readonly List<WWW> pending = new List<WWW>();
 		static readonly Func<bool> busy = () => pending.Count > 0;
@@ -17,7 +17,6 @@ namespace UnityEngine {
 
 		public WWW(string url) : this(url, (byte[])null, null) {}
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) {}
-		public WWW(string url, byte[] postData) : this(url, postData, null) {}
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers) {
 			this.url = url;
 			if (Engine.IsOffline) { error = "Cannot resolve destination host"; isDone = true; return; }
@@ -37,14 +36,12 @@ namespace UnityEngine {
 		static async Task<Result> Send(HttpRequestMessage req) {
 			try {
 				using (var res = await http.SendAsync(req).ConfigureAwait(false)) {
-					var r = new Result { body = await res.Content.ReadAsByteArrayAsync().ConfigureAwait(false), headers = new Dictionary<string, string>() };
-					r.headers["STATUS"] = "HTTP/" + res.Version + " " + (int)res.StatusCode + " " + res.ReasonPhrase;
-					foreach (var h in res.Headers.Concat(res.Content.Headers)) r.headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
+					var r = new Result { body = await res.Content.ReadAsByteArrayAsync().ConfigureAwait(false) };
 					if (!res.IsSuccessStatusCode) r.error = (int)res.StatusCode + " " + res.ReasonPhrase;
 					return r;
 				}
 			}
-			catch (Exception e) { return new Result { body = new byte[0], error = e.Message, headers = new Dictionary<string, string>() }; }
+			catch (Exception e) { return new Result { body = new byte[0], error = e.Message }; }
 		}
 
 		/// <summary>Called by Engine at the start of a frame: waits for every open request and publishes its result.</summary>
@@ -52,7 +49,7 @@ namespace UnityEngine {
 			if (pending.Count == 0) return;
 			foreach (var w in pending.ToList()) {
 				var r = w.task.Result;
-				w.bytes = r.body; w.error = r.error; w.responseHeaders = r.headers; w.isDone = true;
+				w.bytes = r.body; w.error = r.error; w.isDone = true;
 			}
 			pending.Clear();
 			Engine.BusyChecks.Remove(busy);
@@ -64,8 +61,6 @@ namespace UnityEngine {
 		public string error { get; private set; }
 		public byte[] bytes { get; private set; } = new byte[0];
 		public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
-		public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
-		public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
 		public override bool keepWaiting { get { return !isDone; } }
 		public void Dispose() {}
 	}

@@ -16,7 +16,7 @@ namespace UnityEngine.Advertisements
 		/// <summary>Whether an ad can be shown; from env GAME_ADS_READY ("0" = none ready), default true.</summary>
 		public static bool Ready = Environment.GetEnvironmentVariable("GAME_ADS_READY") != "0";
 		/// <summary>Engine seconds an ad plays before its result is reported.</summary>
-		public static float AdSeconds = 1f;
+		const float AdSeconds = 1f;
 
 		static float left;
 		static Action<ShowResult> callback;

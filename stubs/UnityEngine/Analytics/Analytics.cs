@@ -1,4 +1,4 @@
-// Stand-in for Unity Analytics (engine service, not rebuilt): records the user id and each custom event in static fields.
+// Stand-in for Unity Analytics (engine service, not rebuilt): records the user id and the custom events and sends nothing.
 using System.Collections.Generic;
 
 namespace UnityEngine.Analytics
@@ -8,14 +8,9 @@ namespace UnityEngine.Analytics
 	public static class Analytics
 	{
 		public static string UserId;
-		/// <summary>Every CustomEvent call in order: its name and its data (null when none was given).</summary>
-		public static readonly List<KeyValuePair<string, IDictionary<string, object>>> Events = new List<KeyValuePair<string, IDictionary<string, object>>>();
+		public static readonly List<string> Events = new List<string>();
 
 		public static AnalyticsResult SetUserId(string userId) { UserId = userId; return AnalyticsResult.Ok; }
-		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
-		{
-			Events.Add(new KeyValuePair<string, IDictionary<string, object>>(customEventName, eventData == null ? null : new Dictionary<string, object>(eventData)));
-			return AnalyticsResult.Ok;
-		}
+		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData) { Events.Add(customEventName); return AnalyticsResult.Ok; }
 	}
 }

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.SocialPlatforms (engine, not rebuilt): the platform and local-user interfaces and the Local platform,
 // whose user signs in with the id of the setting GAME_PLATFORM_ID (default "g-local-1"; an empty value makes sign-in fail).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.SocialPlatforms
 {
@@ -11,7 +10,6 @@ namespace UnityEngine.SocialPlatforms
 	{
 		ILocalUser localUser { get; }
 		void ReportProgress(string achievementID, double progress, Action<bool> callback);
-		void ReportScore(long score, string board, Action<bool> callback);
 		void ShowAchievementsUI();
 		void ShowLeaderboardUI();
 	}
@@ -19,18 +17,10 @@ namespace UnityEngine.SocialPlatforms
 	public class Local : ISocialPlatform
 	{
 		readonly Impl.LocalUser user = new Impl.LocalUser();
-		/// <summary>What was reported or opened, one line a call: "progress id 1000", "score board 10", "achievements UI", "leaderboard UI".</summary>
-		public static readonly List<string> Reports = new List<string>();
 		public ILocalUser localUser => user;
-		public void ReportProgress(string achievementID, double progress, Action<bool> callback) { Report("progress " + achievementID + " " + progress, callback); }
-		public void ReportScore(long score, string board, Action<bool> callback) { Report("score " + board + " " + score, callback); }
-		public void ShowAchievementsUI() { if (user.authenticated) Reports.Add("achievements UI"); }
-		public void ShowLeaderboardUI() { if (user.authenticated) Reports.Add("leaderboard UI"); }
-		void Report(string line, Action<bool> callback)
-		{
-			if (user.authenticated) Reports.Add(line);
-			callback?.Invoke(user.authenticated);
-		}
+		public void ReportProgress(string achievementID, double progress, Action<bool> callback) { callback?.Invoke(user.authenticated); }
+		public void ShowAchievementsUI() { }
+		public void ShowLeaderboardUI() { }
 	}
 }
 

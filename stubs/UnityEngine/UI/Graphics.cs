@@ -6,17 +6,15 @@ namespace UnityEngine.UI {
 		public Color color { get; set; } = Color.white;
 	}
 
-	public abstract class MaskableGraphic : Graphic {}
-
-	public class Text : MaskableGraphic {
+	public class Text : Graphic {
 		public string text { get; set; } = "";
 	}
 
-	public class Image : MaskableGraphic {
+	public class Image : Graphic {
 		public Sprite sprite { get; set; }
 	}
 
-	public class RawImage : MaskableGraphic {
+	public class RawImage : Graphic {
 		public Texture texture { get; set; }
 	}
 }
