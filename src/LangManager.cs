@@ -13,6 +13,14 @@ public class LangManager : Singleton<LangManager>
 	/// </summary>
 	public DoubleEvent OnProgress = new DoubleEvent();
 
+	/// <summary>
+	/// The text table that ships with the game is in place from the init scene, so the title's
+	/// dialogs before its LoadLang step have their text; LoadLang then loads it from the bundle.
+	/// </summary>
+	void Awake() {
+		AssetBundleManager.GetAsset<NeoMasterObject>("lang", "lang", (ok, neo) => { if (ok) Init(neo.GetMasterList(), null); });
+	}
+
 	public void Init(List<ExMasterData> rows, UnityAction<bool> OnEnd) {
 		if (rows == null) {
 			AsyncManager.RunBoolReturn(OnEnd, false);

@@ -35,25 +35,15 @@ public class TitleTests {
 	}
 
 	[Fact]
-	public void APlayableSpanWithoutTheServerTimeShowsTheNewVersionDialog() {
+	public void APlayableSpanWithoutTheServerTimeShowsTheNewVersionDialogAndTheNextTapRetries() {
 		using (var run = new GameRun()) {
 			run.SetServerConfig("Playable.json", Span(DateTime.UtcNow.AddDays(-30), DateTime.UtcNow.AddDays(-1)));
-			var screen = run.Play(Start);
-			// The text table is not loaded yet at this step, so the dialog opens without its text.
-			Assert.Contains("Canvas/DialogManager/GOPanel: (open)", screen);
-			Assert.DoesNotContain("[scene town]", screen);
-		}
-	}
-
-	[Fact]
-	public void AFailedStepIsRetriedByTheNextTap() {
-		using (var run = new GameRun()) {
-			run.SetServerConfig("Playable.json", Span(DateTime.UtcNow.AddDays(1), DateTime.UtcNow.AddDays(30)));
 			var screen = run.Play(Start,
 				(Action)(() => run.SetServerConfig("Playable.json", Span(DateTime.UtcNow.AddDays(-1), DateTime.UtcNow.AddDays(30)))),
 				Start);
-			var refused = screen.IndexOf("Canvas/DialogManager/GOPanel: (open)");
+			var refused = screen.IndexOf("DialogManager/GOPanel/LblBody: A new version is available. Please update the game.");
 			Assert.True(refused > 0);
+			Assert.Contains("DialogManager/GOPanel/LblOK: Close", screen);
 			Assert.True(screen.IndexOf("[scene town]") > refused);
 		}
 	}
