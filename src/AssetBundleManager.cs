@@ -11,11 +11,14 @@ using LitJson;
 /// A ScriptableObject asset (NeoMasterObject, GameVariables) is the JSON of its fields; a GameObject
 /// asset is a blank placeholder named after the asset. The folder is the setting GAME_DATA_DIR, or
 /// else the first folder "data" holding "master" found upward from the program's folder or the
-/// current folder. Loaded assets are kept until UnloadAllAssets.
+/// current folder. The game's server address that the data names (DATA_SERVER_URL) is read as the
+/// setting GAME_SERVER_URL, the server GameServerHelper is pointed at. Loaded assets are kept until
+/// UnloadAllAssets.
 /// </summary>
 public class AssetBundleManager : Singleton<AssetBundleManager>
 {
 	public const string DATA_DIR_SETTING = "GAME_DATA_DIR";
+	const string DATA_SERVER_URL = "http://127.0.0.1:18080/";
 
 	static string dataDir;
 	static readonly Dictionary<string, UnityEngine.Object> Loaded = new Dictionary<string, UnityEngine.Object>();
@@ -94,6 +97,10 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
 			return null;
 		}
 		string text = File.ReadAllText(path);
+		string server = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+		if (!string.IsNullOrEmpty(server)) {
+			text = text.Replace(DATA_SERVER_URL, server.TrimEnd('/') + "/");
+		}
 		UnityEngine.Object asset;
 		if (typeof(T) == typeof(GameObject)) {
 			GameObject go = new GameObject(name);

@@ -32,7 +32,7 @@ public class TownActionTests {
 			var screen = run.Play(Start, "ControllerTown.OnClickLab", "ControllerTown.OnClickOpenMenu", "ControllerTown.OpenOfficialWiki");
 			Assert.Contains("Rotater/PanelLab: (open)", screen);
 			Assert.Contains("- ControllerTown/Rotater/PanelLab", screen);
-			Assert.Contains("url: http://127.0.0.1:18080/wiki/", screen);
+			Assert.Contains("url: http://127.0.0.1:" + run.Port + "/wiki/", screen);
 			run.Env["GAME_OFFLINE"] = "1";
 			screen = run.Play(Start, "ConfirmManager.CloseDialog true", "ControllerTown.OnClickOpenPurchaseStone", "DialogManager.CloseDialog",
 				"ControllerTown.OnClickOpenRanking");

@@ -50,12 +50,10 @@ public class TownEntryTests {
 		}
 	}
 
-	// The RSS URL of the text table is on port 18080.
 	[Fact]
 	public void EachHeadlineIsShownOnce() {
 		using (var run = new GameRun()) {
-			run.Env["GAME_SERVER_PORT"] = "18080";
-			var items = string.Concat(new[] { 1, 2 }.Select(i => "<item><title>Headline " + i + "</title><link>http://127.0.0.1:18080/news/" + i
+			var items = string.Concat(new[] { 1, 2 }.Select(i => "<item><title>Headline " + i + "</title><link>http://127.0.0.1:" + run.Port + "/news/" + i
 				+ "</link><pubDate>" + DateTime.UtcNow.AddDays(i).ToString("r") + "</pubDate></item>"));
 			run.SetServerConfig("rss.xml", "<rss version=\"2.0\"><channel><title>News</title>" + items + "</channel></rss>");
 			run.Play(Start, "PrefabDialogManager.CloseDialog");
@@ -65,7 +63,7 @@ public class TownEntryTests {
 				Restart, Start, "screen");
 			Assert.Equal(1, Count(screen, "ConfirmManager/GOPanel/LblBody: Headline 1"));
 			Assert.Equal(1, Count(screen, "ConfirmManager/GOPanel/LblBody: Headline 2"));
-			Assert.Contains("url: http://127.0.0.1:18080/news/2", screen);
+			Assert.Contains("url: http://127.0.0.1:" + run.Port + "/news/2", screen);
 			Assert.Contains("NewsPrefabRowManager(Clone)/LblTitle: Headline 2", screen);
 			Assert.DoesNotContain("Headline", screen.Substring(screen.LastIndexOf("> screen")));
 		}
