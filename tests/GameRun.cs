@@ -8,10 +8,6 @@ using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading;
 
-// One game at a time: every game reads the news feed at the text table's URL (port 18080), so two
-// games running at once could read each other's headlines.
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
-
 public class GameRun : IDisposable {
 	static int NextPort = 19000 + (Environment.ProcessId % 500) * 20;
 	public readonly string Home = Path.Combine(Path.GetTempPath(), "gamehome-" + Guid.NewGuid().ToString("N"));
