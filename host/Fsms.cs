@@ -48,7 +48,7 @@ namespace Host {
 				("RESULT_YES", "FinishAllLoad"), ("RESULT_NO", "ConfirmOverridePlatformUser"));
 			f.AddState("ConfirmOverridePlatformUser", "ConfirmOverridePlatformUser",
 				("RESULT_YES", "DoOverrideServerClientSaveData"), ("RESULT_NO", "Idle"));
-			f.AddState("DoOverrideServerClientSaveData", "DoOverrideServerClientSaveData", ("DONE", "FinishAllLoad"));
+			f.AddState("DoOverrideServerClientSaveData", "DoOverrideServerClientSaveData", ("DONE", "FinishAllLoad"), ("FAILED", "FinishAllLoad"));
 			f.AddState("FinishAllLoad", "FinishAllLoad");
 			f.StartState = "Idle";
 		}

@@ -15,6 +15,7 @@ public class LoadUserManager2 : Singleton<LoadUserManager2> {
 	public static UnityAction<bool> OnEndLoadCurrent = null;
 	public PlayMakerFSM ThisFsm;
 	public static string ConnectUserID = string.Empty;
+	public static string ConnectUserPS = string.Empty;
 	public const string FSM_DONE = "DONE";
 	public const string FSM_FAILED = "FAILED";
 	public const string FSM_RESULT_YES = "RESULT_YES";
@@ -143,15 +144,19 @@ public class LoadUserManager2 : Singleton<LoadUserManager2> {
 	}
 	public void CheckLoginAlreadyWithPlatform(){
 		if (Social.localUser != null && DeployManager.HasInternet && UserData.IsEnablePlatformLogin ()) {
-			UserData.PlatformLogin = true;
-			ThisFsm.Fsm.Event (FSM_RESULT_YES);
+			// Signed in first, so PlatformStockKey reads the platform user; a failed sign-in goes on
+			// as not linked.
+			PlatformLoginManager.LoginPlatform (delegate(bool t) {
+				UserData.PlatformLogin = t;
+				ThisFsm.Fsm.Event (t ? FSM_RESULT_YES : FSM_RESULT_NO);
+			});
 		} else {
 			ThisFsm.Fsm.Event (FSM_RESULT_NO);
 		}
 	}
 	public void CheckExistPlatformConnection(){
-		// The reply list may hold several rows; the loop keeps the poster of the last row as
-		// ConnectUserID.
+		// The reply list may hold several rows; the loop keeps the poster and password of the last
+		// row as ConnectUserID and ConnectUserPS.
 		GameServerHelper.GetStock (DeployManager.Values.StockServerStock, PlatformStockKey (), delegate(bool t, Dictionary<string, List<RowDataForStock>> res) {
 			if(! t){
 				SuccessLoadCurrent = false;
@@ -160,6 +165,7 @@ public class LoadUserManager2 : Singleton<LoadUserManager2> {
 			}
 			res[DeployManager.Values.StockServerStock].ForEach (delegate(RowDataForStock row) {
 				ConnectUserID = row.poster;
+				ConnectUserPS = row.body;
 			});
 			// An empty ConnectUserID means no account is linked to this platform login yet.
 			if(S.N(ConnectUserID)){
@@ -234,7 +240,22 @@ public class LoadUserManager2 : Singleton<LoadUserManager2> {
 				"charas",
 				"job",
 			};
-			ThisFsm.Fsm.Event (FSM_DONE);
+			// The linked account's sections replace this device's save; a failed load keeps this
+			// device's account.
+			string id = UserData.UserID, ps = UserData.UserPS;
+			UserData.UserID = ConnectUserID;
+			UserData.UserPS = ConnectUserPS;
+			UserData.LoadServerAll (delegate(bool t, StoredUserData2 d) {
+				if (! t) {
+					UserData.UserID = id;
+					UserData.UserPS = ps;
+					SuccessLoadCurrent = false;
+					ThisFsm.Fsm.Event (FSM_FAILED);
+					return;
+				}
+				SaveHelper.SaveData ("UqgwrrCj", JsonMapper.ToJson (d));
+				ThisFsm.Fsm.Event (FSM_DONE);
+			});
 	}
 	/// <summary>
 	/// The newer copy wins: a newer local copy is posted and kept, a newer server copy is returned,

@@ -85,6 +85,31 @@ public class AccountTests {
 	}
 
 	[Fact]
+	public void ALinkedDeviceRestartsSignedInAndStaysLinked() {
+		using (var run = new GameRun()) {
+			run.Play(Start, Close, "PlatformLoginManager.OnClickPlatform", Yes);
+			var screen = run.Play(Start);
+			Assert.Contains("Account/LblLinked: Linked with Google Play Games", screen);
+			Assert.Null(Stock(run)["platform:Android:0"]);
+		}
+	}
+
+	[Fact]
+	public void ALinkedDeviceTakesTheLinkedAccountOnceAccepted() {
+		using (var run = new GameRun()) {
+			var a = PlayerA(run);
+			run.Play(Start, Close, "PlatformLoginManager.OnClickPlatform", Yes);
+			// Another device, linked to the same Play Games user.
+			File.WriteAllText(Path.Combine(run.Home, "playerprefs.json"), "{\"ints\":{\"PlatformLogin\":1}}");
+			Assert.Contains("Header/SOULSTONE/LblBody: 500", run.Play(Start, Yes));
+			Assert.Equal(a[0], run.Pref(Id));
+			var screen = run.Play(Start);
+			Assert.DoesNotContain("Replace the data", screen);
+			Assert.Contains("Header/SOULSTONE/LblBody: 500", screen);
+		}
+	}
+
+	[Fact]
 	public void SaveToTheWebByHandPutsTheSectionsOnTheServer() {
 		using (var run = new GameRun()) {
 			// The option's toggle is saved on the device only; the save by hand takes it to the server.
