@@ -148,6 +148,7 @@ public class ControllerMain : Singleton<ControllerMain>
 			var s = new StoredUsingSkillData();
 			s.Init(b, ev.PickingSkillID);
 			b.Skills.Add(s);
+			UserData.Instance.AddNewSkillToDict(ev.PickingSkillID);
 			ToastManager.AddBody(L.S("TEXT_GAINED_SKILL", s.DispName()));
 		}
 		OpenCurrentEvent();
@@ -235,7 +236,8 @@ public class ControllerMain : Singleton<ControllerMain>
 
 	/// <summary>
 	/// The run is over: the corpse goes to the rankings (total and the job's), the best score is
-	/// kept, the character leaves the list, and the town opens after the dialog.
+	/// kept, the statistics count the run (overall and the job's), the character leaves the list,
+	/// and the town opens after the dialog.
 	/// </summary>
 	void EndRun() {
 		var chara = CurrentChara;
@@ -245,6 +247,10 @@ public class ControllerMain : Singleton<ControllerMain>
 		if (chara.CurrentScore > UserData.FreeVal("BestScore")) {
 			UserData.SetFreeValue("BestScore", chara.CurrentScore);
 		}
+		UserData.AnalyticsAddValue(UserData.ANALYTICS_KEY.PLAYNUM, 1);
+		UserData.AnalyticsSetValue(UserData.ANALYTICS_KEY.SCORE, chara.CurrentScore);
+		UserData.AnalyticsSetJobValue(chara.JobID, UserData.ANALYTICS_KEY.PLAYNUM, UserData.GetAnalyticsJobValue(chara.JobID, UserData.ANALYTICS_KEY.PLAYNUM) + 1);
+		UserData.AnalyticsSetJobValue(chara.JobID, UserData.ANALYTICS_KEY.SCORE, chara.CurrentScore);
 		UserData.ThisData.Charas.Remove(chara);
 		PPFlgHelper.Del("InBattle:" + chara.OpenKey);
 		UserData.SaveData();
@@ -256,7 +262,10 @@ public class ControllerMain : Singleton<ControllerMain>
 		});
 	}
 
+	/// <summary>
+	/// The current character's log, its last BattleLogMaxNum lines, in a dialog.
+	/// </summary>
 	public void OpenBattleLog() {
-		throw new System.NotImplementedException("Ranking lists and the versus screens");
+		DialogManager.OpenDialog(string.Join("\n", CurrentChara.AdventureLog.TakeLast(Masters.Values.BattleLogMaxNum)), L.S("WORD_CLOSE"));
 	}
 }

@@ -59,6 +59,7 @@ public class StoredCharaData : UniqueStoredData
 			var s = new StoredUsingSkillData ();
 			s.Init (b, id);
 			b.Skills.Add (s);
+			Singleton<UserData>.Instance.AddNewSkillToDict (id);
 		}
 		for (int pos = 0; pos < 3; pos++) {
 			b.Equips.Add (new StoredEquipData () { ThisPos = pos, DispImage = job.EquipIcon (pos), ParentID = jobID, States = job.EquipStateIn (pos) });

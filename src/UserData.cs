@@ -846,6 +846,14 @@ public class UserData : Singleton<UserData>
 		return HasStrKey ("Skill-" + id);
 	}
 
+	// A skill a character gained; only the skills the dictionary lists (OnDict) enter it.
+	public void AddNewSkillToDict (string id)
+	{
+		if (Masters.GetByID (id).OnDict) {
+			SetStrKey ("Skill-" + id);
+		}
+	}
+
 	public List<string> DictSkill ()
 	{
 		return StrKeysWith ("Skill-");
