@@ -28,6 +28,8 @@ namespace Host {
 				list.RowPrefab = Prefab(typeof(GridUsableSkillRow), list.transform);
 			}
 			main.PanelBattle.SetActive(false);
+			// The versus result panel, shown when a versus battle ends.
+			Make<MainVersusManager>("PanelVersusResult", main.transform).gameObject.SetActive(false);
 			Headers(main, LblHeaderSoulstone.LblType.FLOOR, LblHeaderSoulstone.LblType.SCORE, LblHeaderSoulstone.LblType.SOULSTONE,
 				LblHeaderSoulstone.LblType.FLAGOFDEATH);
 			Activate();
