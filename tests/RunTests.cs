@@ -138,4 +138,19 @@ public class RunTests {
 			Assert.Contains("This skill is cooling down.", Shot(screen, 3));
 		}
 	}
+
+	[Fact]
+	public void EndedRunsCountInTheJobStatisticsAndGainedSkillsOpenInTheDictionary() {
+		using (var run = Run(bossAfter: 1, edits: new[] { ("enemy", "ENE00003", "HP", "1"), ("enemy", "ENE00001", "HP", "100"), ("enemy", "ENE00001", "MiscState", "[\"STR,500\"]") })) {
+			// Run 1: the boss (a skill learned, 500 score), then a Slime on 2F fells the Warrior; run 2 falls at once with 0.
+			var screen = run.Play(Taps(NewCharacter, Enter, Slash, "wait 4", "RoomProgressManager.OnClickSelectNextRoom 1", Slash, "DialogManager.CloseDialog",
+				"ControllerTown.OnClickOpenCharaCreation", "CharaCreationManager.OnClickConfirmChara", "RoomProgressManager.OnClickSelectNextRoom 1", Slash,
+				"DialogManager.CloseDialog", "ControllerTown.OnClickOpenAnalytics", "ControllerTown.OnClickOpenSkillDict"));
+			Assert.Contains("GridCharaAnalyticsRow(Clone)/LblScore: 500", screen);
+			Assert.Contains("GridCharaAnalyticsRow(Clone)/LblPlayed: 2", screen);
+			var learned = System.Text.RegularExpressions.Regex.Match(screen, "LblBody: Learned (\\S+)").Groups[1].Value;
+			Assert.Contains("GridAnyDictRow(Clone)/LblTitle: Slash", screen);
+			Assert.Matches("GridAnyDictRow\\(Clone\\)/LblTitle#\\d+: " + learned + "\n", screen);
+		}
+	}
 }
