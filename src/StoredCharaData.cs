@@ -37,7 +37,8 @@ public class StoredCharaData : UniqueStoredData
 	/// <summary>
 	/// A new character on floor 1: its battler at the job's level and HP, with the job's skills, then
 	/// the amulet and the consumable; the job's three equips; the food's states, the job's remodels and
-	/// the next bonus as lasting params.
+	/// the next bonus as lasting params. During a season its boss waits on a floor and room drawn
+	/// from the SeasonBossAppear values.
 	/// </summary>
 	public void Init (string name, string jobID, string foodID, string consumableID, string amuletID)
 	{
@@ -72,6 +73,12 @@ public class StoredCharaData : UniqueStoredData
 		lasting.ForEach (st => b.AddFoodParam (st.ParamKey, st.value));
 		b.SetEquipParamList ();
 		b.SetCurrentParamList ();
+		if (ExMasterData.CurrentSeasonEvent () != null) {
+			var v = Masters.Values;
+			SeasonBossFloor = UnityEngine.Random.Range (v.SeasonBossAppearFloorStartMin, v.SeasonBossAppearFloorStartMax + 1);
+			SeasonBossRoomNum = b.GetParamValue ("Fragrance") > 0 ? UnityEngine.Random.Range (v.SeasonBossAppearRoomMinOnFragrance, v.SeasonBossAppearRoomMaxOnFragrance + 1)
+				: UnityEngine.Random.Range (v.SeasonBossAppearRoomMin, v.SeasonBossAppearRoomMax + 1);
+		}
 	}
 
 	public ExMasterData ThisJob ()
@@ -201,8 +208,10 @@ public class StoredCharaData : UniqueStoredData
 	}
 
 	/// <summary>
-	/// Four rooms ahead. The floor's n-th room holds its boss with (n/ForceToBossRoomNum)² odds
-	/// (surely from then on), one boss room at a time; else an enemy at
+	/// Four rooms ahead. On the season boss's floor, from its room number on, a room holds the
+	/// season boss (one at a time, while the season lasts). The floor's n-th room holds its boss
+	/// (the dungeon's 25F or 100F boss on those floors, where it names one) with
+	/// (n/ForceToBossRoomNum)² odds (surely from then on), one boss room at a time; else an enemy at
 	/// DefaultEnemyAppearRate/10000 (a roamer, another player's corpse, at DungeonRoamerRate %, else
 	/// risky at RiskyEnemyAppearRate %), and a room state of the
 	/// dungeon at RoomStateRandomAppearRate %.
@@ -211,12 +220,16 @@ public class StoredCharaData : UniqueStoredData
 	{
 		var v = Masters.Values;
 		var dungeon = ThisDungeon ();
+		var bossType = CurrentFloor == 25 && dungeon.Boss25F () != null ? "d-boss-battle" : CurrentFloor == 100 && dungeon.Boss100F () != null ? "boss100-battle" : "boss";
 		while (NextRooms.Count < 4) {
 			var room = new StoredRoomData () { RoomColor = UnityEngine.Random.Range (1, 7) };
-			var boss = NextRooms.Any (r => r.NewRoomEvents.Any (e => e.RoomType == "boss"));
+			var boss = NextRooms.Any (r => r.NewRoomEvents.Any (e => e.RoomType == bossType));
 			var n = ProgressInFloor + NextRooms.Count + 1;
-			if (!boss && NumberHelper.Dice (0, v.ForceToBossRoomNum * v.ForceToBossRoomNum) < n * n) {
-				room.AddEvent ("boss");
+			if (CurrentFloor == SeasonBossFloor && n >= SeasonBossRoomNum && ExMasterData.CurrentSeasonEvent () != null
+				&& !NextRooms.Concat (new [] { CurrentRoom }).Any (r => r.NewRoomEvents.Any (e => e.RoomType == "seasonboss"))) {
+				room.AddEvent ("seasonboss");
+			} else if (!boss && NumberHelper.Dice (0, v.ForceToBossRoomNum * v.ForceToBossRoomNum) < n * n) {
+				room.AddEvent (bossType);
 			} else if (NumberHelper.Dice (0, 10000) < v.DefaultEnemyAppearRate) {
 				room.AddEvent (NumberHelper.Dice (0, 100) < v.DungeonRoamerRate ? "roamer" : NumberHelper.Dice (0, 100) < v.RiskyEnemyAppearRate ? "risky" : "battle");
 			}

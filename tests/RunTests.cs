@@ -138,4 +138,21 @@ public class RunTests {
 			Assert.Contains("This skill is cooling down.", Shot(screen, 3));
 		}
 	}
+
+	[Fact]
+	public void TheSeasonBossWaitsOnItsFloor() {
+		using (var run = Run(bossAfter: 1, edits: new[] { ("enemy", "ENE00003", "HP", "1"), ("enemy", "ENE00002", "HP", "1"), ("season", "SEA00001", "BossID", "ENE00002") })) {
+			var gv = Path.Combine(run.Home, "data", "master", "NewestGameVariables.json");
+			var v = JsonNode.Parse(File.ReadAllText(gv));
+			v["SeasonBossAppearFloorStartMin"] = 2; v["SeasonBossAppearFloorStartMax"] = 2; v["SeasonBossAppearRoomMin"] = 1; v["SeasonBossAppearRoomMax"] = 1;
+			File.WriteAllText(gv, v.ToJsonString());
+			var screen = run.Play(Taps(NewCharacter, "screen", Enter, Slash, "wait 4", "screen", Enter, "screen", Slash, "wait 4", "screen"));
+			Assert.DoesNotContain("Season Boss", Shot(screen, 1));
+			Assert.Contains("Type0/LblName: Season Boss", Shot(screen, 2));
+			Assert.Contains("EnemyBattlerVisual/LblName: Cave Bat Lv2", Shot(screen, 3));
+			// The kill sends the season boss some floors on.
+			Assert.DoesNotContain("Season Boss", Shot(screen, 4));
+		}
+	}
+
 }
