@@ -20,7 +20,7 @@ namespace Host {
 
 		/// The master tables that Masters loads from bundle "master", as the scene lists them.
 		public static readonly string[] MasterNames = {
-			"adsgift", "dungeon", "effect", "enemy", "food", "job", "lab", "legendarm", "mission", "roomstate", "season", "shopitem", "skill", "spreadcurse",
+			"adsgift", "dungeon", "effect", "enemy", "eventscene", "food", "job", "lab", "legendarm", "mission", "roomstate", "season", "shopitem", "skill", "spreadcurse",
 		};
 
 		static readonly List<GameObject> Roots = new List<GameObject>();

@@ -130,6 +130,10 @@ public class ControllerMain : Singleton<ControllerMain>
 		}
 		chara.RemoveRecentEvent();
 		var b = chara.CharaBattler;
+		if (ev.RoomType == "event") {
+			OpenEventScene(Masters.GetOneByCond("eventscene", m => (int)m.Order == ev.RoomEventType));
+			return;
+		}
 		if (ev.RoomType == "corpse-eq" && ev.PickingItem == null) {
 			ev.PickingPos = Random.Range(0, 3);
 			ev.PickingItem = chara.CreateForgedEquip(ev.PickingPos);
@@ -224,6 +228,33 @@ public class ControllerMain : Singleton<ControllerMain>
 		b.HP = b.MaxHP;
 		b.Shield = b.MyShield();
 		return b;
+	}
+
+	/// <summary>
+	/// An event scene: its text asks, and the answer's actions (YesData or NoData) play: "GainParam"
+	/// raises a lasting param by Value, "Trap" deals Value damage (a fall ends the run), "AddBattle"
+	/// adds a battle to the room. Then the next event opens.
+	/// </summary>
+	void OpenEventScene(ExMasterData scene) {
+		var chara = CurrentChara;
+		var b = chara.CharaBattler;
+		ConfirmManager.OpenDialog(scene.DispDesc, L.S(scene.YesText), L.S(scene.NoText), yes => {
+			foreach (var a in LitJson.JsonMapper.ToObject<System.Collections.Generic.List<EventSceneActionData>>(yes ? scene.YesData : scene.NoData)) {
+				var value = a.ContainsKey("Value") ? double.Parse(a["Value"]) : 0;
+				if (a.Type() == "GainParam") {
+					b.AddNewParam(a["ParamKey"], value);
+				} else if (a.Type() == "Trap") {
+					b.HP -= value;
+				} else if (a.Type() == "AddBattle") {
+					chara.AddLastEvent("battle");
+				}
+			}
+			b.SetCurrentParamList();
+			if (b.IsDead()) {
+				chara.InsertRecentEvent("defeat");
+			}
+			OpenCurrentEvent();
+		});
 	}
 
 	/// <summary>

@@ -155,4 +155,26 @@ public class RunTests {
 		}
 	}
 
+	[Fact]
+	public void The25FBossClearsTheDungeonAndEvent55Follows() {
+		// No equipment gives HP, so the HP an event adds shows alone.
+		using (var run = Run(bossAfter: 1, edits: new[] { ("enemy", "ENE00003", "HP", "1"), ("effect", "EFR00001", "UseInEquip", "0") })) {
+			run.Play(Taps(NewCharacter));
+			var save = JsonNode.Parse(run.Pref("UqgwrrCj"));
+			save["Charas"][0]["CurrentFloor"] = 25;
+			save["Charas"][0]["CurrentRoom"] = null;
+			run.SetPref("UqgwrrCj", save.ToJsonString());
+			var screen = run.Play("ControllerTitle.OnClickGameStart", "PrefabDialogManager.CloseDialog", "GridSelectCharaRow#1.OnClickEvent",
+				Enter, "screen", Slash, "wait 4", "screen", "ConfirmManager.CloseDialog true", "wait 4", "screen");
+			Assert.Contains("EnemyBattlerVisual/LblName: Ogre Lv29", Shot(screen, 1));
+			Assert.Contains("Dungeon-DG000000", run.Pref("UqgwrrCj"));
+			var asked = Shot(screen, 2);
+			Assert.Contains("ConfirmManager/GOPanel/LblBody: An altar stands where the foe fell.", asked);
+			// Yes: HP +20 and a battle.
+			var battle = Shot(screen, 3);
+			Assert.Contains("EnemyBattlerVisual/LblName: Slime Lv26", battle);
+			var maxHP = new System.Text.RegularExpressions.Regex("PlayerBattlerVisual/LblHP: HP \\d+/(\\d+)");
+			Assert.Equal(int.Parse(maxHP.Match(asked).Groups[1].Value) + 20, int.Parse(maxHP.Match(battle).Groups[1].Value));
+		}
+	}
 }
