@@ -153,4 +153,43 @@ public class RunTests {
 			Assert.Matches("GridAnyDictRow\\(Clone\\)/LblTitle#\\d+: " + learned + "\n", screen);
 		}
 	}
+
+	[Fact]
+	public void TheSeasonBossWaitsOnItsFloor() {
+		using (var run = Run(bossAfter: 1, edits: new[] { ("enemy", "ENE00003", "HP", "1"), ("enemy", "ENE00002", "HP", "1"), ("season", "SEA00001", "BossID", "ENE00002") })) {
+			var gv = Path.Combine(run.Home, "data", "master", "NewestGameVariables.json");
+			var v = JsonNode.Parse(File.ReadAllText(gv));
+			v["SeasonBossAppearFloorStartMin"] = 2; v["SeasonBossAppearFloorStartMax"] = 2; v["SeasonBossAppearRoomMin"] = 1; v["SeasonBossAppearRoomMax"] = 1;
+			File.WriteAllText(gv, v.ToJsonString());
+			var screen = run.Play(Taps(NewCharacter, "screen", Enter, Slash, "wait 4", "screen", Enter, "screen", Slash, "wait 4", "screen"));
+			Assert.DoesNotContain("Season Boss", Shot(screen, 1));
+			Assert.Contains("Type0/LblName: Season Boss", Shot(screen, 2));
+			Assert.Contains("EnemyBattlerVisual/LblName: Cave Bat Lv2", Shot(screen, 3));
+			// The kill sends the season boss some floors on.
+			Assert.DoesNotContain("Season Boss", Shot(screen, 4));
+		}
+	}
+
+	[Fact]
+	public void The25FBossClearsTheDungeonAndEvent55Follows() {
+		// No equipment gives HP, so the HP an event adds shows alone.
+		using (var run = Run(bossAfter: 1, edits: new[] { ("enemy", "ENE00003", "HP", "1"), ("effect", "EFR00001", "UseInEquip", "0") })) {
+			run.Play(Taps(NewCharacter));
+			var save = JsonNode.Parse(run.Pref("UqgwrrCj"));
+			save["Charas"][0]["CurrentFloor"] = 25;
+			save["Charas"][0]["CurrentRoom"] = null;
+			run.SetPref("UqgwrrCj", save.ToJsonString());
+			var screen = run.Play("ControllerTitle.OnClickGameStart", "PrefabDialogManager.CloseDialog", "GridSelectCharaRow#1.OnClickEvent",
+				Enter, "screen", Slash, "wait 4", "screen", "ConfirmManager.CloseDialog true", "wait 4", "screen");
+			Assert.Contains("EnemyBattlerVisual/LblName: Ogre Lv29", Shot(screen, 1));
+			Assert.Contains("Dungeon-DG000000", run.Pref("UqgwrrCj"));
+			var asked = Shot(screen, 2);
+			Assert.Contains("ConfirmManager/GOPanel/LblBody: An altar stands where the foe fell.", asked);
+			// Yes: HP +20 and a battle.
+			var battle = Shot(screen, 3);
+			Assert.Contains("EnemyBattlerVisual/LblName: Slime Lv26", battle);
+			var maxHP = new System.Text.RegularExpressions.Regex("PlayerBattlerVisual/LblHP: HP \\d+/(\\d+)");
+			Assert.Equal(int.Parse(maxHP.Match(asked).Groups[1].Value) + 20, int.Parse(maxHP.Match(battle).Groups[1].Value));
+		}
+	}
 }
