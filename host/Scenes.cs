@@ -48,7 +48,10 @@ namespace Host {
 			Child<AudioManager>(managers);
 			var deploy = Child<DeployManager>(managers);
 			deploy.SupportedLangs = new[] { SystemLanguage.English, SystemLanguage.Japanese };
+			// The log viewer, which the title keeps for an admin and destroys for everyone else.
 			Hide(deploy, "GOReporter");
+			deploy.GOReporter.AddComponent<Reporter>();
+			deploy.GOReporter.AddComponent<ReporterGUI>();
 			var masters = Child<Masters>(managers);
 			masters.MasterNames = MasterNames;
 			Child<AssetBundleManager>(managers);
@@ -64,15 +67,23 @@ namespace Host {
 			var canvas = Root<DontDestroy>("Canvas");
 			Hide(Child<LoadingManager>(canvas), "GOPanel");
 			Hide(Child<ConfirmManager>(canvas), "GOPanel");
-			Hide(Child<DialogManager>(canvas), "GOPanel");
+			BackKey<DialogManager>(Child<DialogManager>(canvas).GOPanel);
 			Hide(Child<FadeManager>(canvas), "ImgFade");
 			Child<EscKeyManager>(canvas);
-			Hide(Child<PrefabDialogManager>(canvas), "GOPanel");
+			BackKey<PrefabDialogManager>(Child<PrefabDialogManager>(canvas).GOPanel);
 			Hide(Child<ToastManager>(canvas), "GOPanel");
 			Hide(Child<UntouchableManager>(canvas), "GOTarget");
 
 			Root<ControllerInit>();
 			Activate();
+		}
+
+		/// A hidden dialog panel that the back key closes while it is the newest shown: it carries an
+		/// EscKeyChild and a component of the dialog's class, whose CloseDialog the Message names.
+		static T BackKey<T>(GameObject panel) where T : Component {
+			panel.SetActive(false);
+			panel.AddComponent<EscKeyChild>().Message = "CloseDialog";
+			return panel.AddComponent<T>();
 		}
 
 		static void BuildTitle() {

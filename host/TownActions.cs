@@ -1,7 +1,9 @@
-// The town's actions (issue 6): the amulet and food shop, the chest buttons, the option dialog and
-// the grand menu's buttons with its recent list.
+// The town's actions (issue 6): the amulet and food shop, the chest buttons, the option dialog, the
+// receive dialog's close button and the grand menu's buttons with its recent list.
+using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using static Host.SceneBuilder;
 
@@ -25,7 +27,12 @@ namespace Host {
 			manager.DDLang.captionText = Make<Text>("Label", manager.DDLang.transform);
 			manager.DDLang.options = Singleton<DeployManager>.Instance.SupportedLangs
 				.Select(l => new Dropdown.OptionData { text = l.ToString() }).ToList();
-			option.GODialog.SetActive(false);
+			BackKey<OptionDialogManager>(option.GODialog).GODialog = option.GODialog;
+
+			// The receive dialog's close button hides it, then runs its close (which may show the next gift).
+			var close = Make<Button>("BtnClose", town.ReceiveDlg.transform);
+			Label(close, "Close");
+			close.onClick.AddListener(() => { town.ReceiveDlg.gameObject.SetActive(false); town.ReceiveDlg.OnClose(); });
 
 			// The grand menu: its buttons, and the recent list (GrandMenuReminder) above them.
 			town.TFGrandMenu.SetParent(town.GOGrandMenu.transform, false);
@@ -33,6 +40,10 @@ namespace Host {
 			recent.ButtonList = GrandMenuButtons.Select(n => {
 				var b = Make<Button>(n, town.TFGrandMenu);
 				Label(b, n.Substring(3));
+				// It opens its menu (BtnLab: OnClickLab, BtnRanking: OnClickOpenRanking) and joins the recent list.
+				var open = typeof(ControllerTown).GetMethod("OnClickOpen" + n.Substring(3)) ?? typeof(ControllerTown).GetMethod("OnClick" + n.Substring(3));
+				b.onClick.AddListener((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), town, open));
+				b.onClick.AddListener(() => recent.OnAddRecent(b.gameObject));
 				return b.gameObject;
 			}).ToList();
 		}
