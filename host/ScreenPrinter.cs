@@ -39,8 +39,10 @@ namespace Host {
 			return now;
 		}
 
-		/// What a toggle, slider or input field shows.
+		/// What a toggle, slider, input field or the log viewer shows.
 		static string ValueOf(GameObject go) {
+			var rp = go.GetComponent<Reporter>();
+			if (rp != null) return rp.Lines.Count + " log lines";
 			var tg = go.GetComponent<UnityEngine.UI.Toggle>();
 			if (tg != null) return tg.isOn ? "[x]" : "[ ]";
 			var sl = go.GetComponent<UnityEngine.UI.Slider>();
