@@ -1033,6 +1033,11 @@ public class ControllerTown : Singleton<ControllerTown> {
 
             FadeManager.OpenFade(1, Color.black, () => {
                 AsyncManager.AddDelayedAction(0.5f, () => {
+                    // ここで消さないとイベント飛んで来たりしてエラー出る
+                    // Destroyed first: the end of the frame tears objects down in the order asked, and the town's
+                    // OnDisable (the shop resets its price) still needs the persistent managers.
+                    Destroy(gameObject);
+
                     // ログアウトするので全部掃除
                     UnityEngine.Resources.FindObjectsOfTypeAll(typeof(DontDestroy)).ToList().ForEach(dd => Destroy(((DontDestroy)dd).gameObject));
                     AssetBundleManager.UnloadAllAssets();
@@ -1046,9 +1051,6 @@ public class ControllerTown : Singleton<ControllerTown> {
                     }
 
                     SceneManager.LoadSceneAsync("init");
-
-                    // ここで消さないとイベント飛んで来たりしてエラー出る
-                    Destroy(gameObject);
                 });
             });
         });
