@@ -284,17 +284,23 @@ public class SmallPartsTests {
 	}
 
 	[Fact]
-	public void TheLogViewerAndTheEditorTestLogTheirLines() {
-		var go = new GameObject("reporter");
-		go.SetActive(false);
-		var reporter = go.AddComponent<Reporter>();
-		go.AddComponent<ReporterGUI>();
-		go.SetActive(true);
+	public void AnAdminsLogViewerHoldsTheStartsLines() {
+		using (var run = new GameRun()) {
+			Assert.DoesNotContain("GOReporter", run.Play("ControllerTitle.OnClickGameStart"));
+			var save = System.Text.Json.Nodes.JsonNode.Parse(run.Pref("UqgwrrCj"));
+			save["StrSet"].AsArray().Add("IsAdmin");
+			run.SetPref("UqgwrrCj", save.ToJsonString());
+			var screen = run.Play("ControllerTitle.OnClickGameStart");
+			Assert.Contains("Managers/DeployManager/GOReporter: " + (screen.Split("  log: ").Length - 1) + " log lines", screen);
+		}
+	}
+
+	[Fact]
+	public void TheEditorTestLogsItsLine() {
 		var test = Add<talrevex_test>();
 		test.Go = true;
 		Engine.Step();
 		Engine.Step();
-		Assert.Contains("testaaa: bbb", reporter.Lines);
 		Assert.Single(Engine.Log, l => l == "testaaa: bbb");
 		Assert.False(test.Go);
 		Assert.Null(new Images().clearImage);

@@ -1,5 +1,5 @@
 // Issue 6, the town's actions: panels, chests, the amulet and food shop, options, restart and exit,
-// notifications and the recent menu buttons.
+// notifications, the grand menu's buttons and the back key.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -45,9 +45,10 @@ public class TownActionTests {
 	[Fact]
 	public void TheAdChestGrantsAGiftAndWaitsFifteenMinutes() {
 		using (var run = Ready()) {
-			var screen = run.Play(Start, "ControllerTown.OnClickUnityAds", "ConfirmManager.CloseDialog true");
+			var screen = run.Play(Start, "ControllerTown.OnClickUnityAds", "ConfirmManager.CloseDialog true", "click ControllerTown/ReceiveDlg/BtnClose");
 			Assert.Contains("LblBody: Watch an ad to open a bonus chest?", screen);
 			Assert.Matches("ReceiveDlg/LblBody: (100 Soulstones|5 Golden Shards|50 Flags of Death)", screen);
+			Assert.Contains("- ControllerTown/ReceiveDlg/LblBody", screen);
 			Assert.Contains("- ControllerTown/Rotater/PanelCharas/BtnUnityAds/Text", screen);
 			var now = DateTime.Parse(Regex.Match(screen, "ServerTime is (.*)").Groups[1].Value.Trim(), CultureInfo.InvariantCulture);
 			var open = DateTime.Parse((string)Save(run)["PossKeys"]["OpenAds"], CultureInfo.InvariantCulture);
@@ -110,7 +111,7 @@ public class TownActionTests {
 	[Fact]
 	public void RestartReturnsToTheTitleAndExitQuits() {
 		using (var run = Ready()) {
-			var screen = run.Play(Start, "ControllerTown.OnClickRestartGame", Start, "ControllerTown.OnClickExitGame");
+			var screen = run.Play(Start, "ControllerTown.OnClickOpenPurchaseAmulet", "ControllerTown.OnClickRestartGame", Start, "ControllerTown.OnClickExitGame");
 			Assert.Equal(2, Count(screen, "log: DoInit!"));
 			Assert.Equal(2, Count(screen, "[scene town]"));
 			Assert.EndsWith("(quit)", screen.Trim());
@@ -131,14 +132,29 @@ public class TownActionTests {
 	}
 
 	[Fact]
-	public void TheGrandMenuKeepsTheLastThreeButtons() {
+	public void GrandMenuButtonsOpenTheirMenuAndTheLastThreeStayRecent() {
 		using (var run = Ready()) {
-			run.Play(Start, "ControllerTown.OpenGrandMenu", "GrandMenuReminder.OnAddRecent BtnLab", "GrandMenuReminder.OnAddRecent BtnRanking",
-				"GrandMenuReminder.OnAddRecent BtnShopMain", "GrandMenuReminder.OnAddRecent BtnAnalytics");
-			Assert.Equal("[\"BtnAnalytics\",\"BtnShopMain\",\"BtnRanking\"]", run.Pref("RecentMenu"));
-			var screen = run.Play(Start, "ControllerTown.OpenGrandMenu");
+			const string Menu = "click ControllerTown/GOGrandMenu/TFGrandMenu/";
+			var screen = run.Play(Start, "ControllerTown.OpenGrandMenu", Menu + "BtnLab", Menu + "BtnMissionDaily", Menu + "BtnShopMain", Menu + "BtnAnalytics");
+			Assert.Contains("Rotater/PanelLab: (open)", screen);
+			Assert.Contains("Rotater/PanelStatistics: (open)", screen);
+			Assert.Equal("[\"BtnAnalytics\",\"BtnShopMain\",\"BtnMissionDaily\"]", run.Pref("RecentMenu"));
+			screen = run.Play(Start, "ControllerTown.OpenGrandMenu", "click ControllerTown/GOGrandMenu/Recent/BtnMissionDaily(Clone)");
 			Assert.Contains("GOGrandMenu/Recent/BtnAnalytics(Clone)/Text: Analytics", screen);
 			Assert.DoesNotContain("Recent/BtnLab(Clone)", screen);
+			Assert.Contains("Rotater/PanelMission: (open)", screen);
+		}
+	}
+
+	[Fact]
+	public void TheBackKeyClosesTheDialogOnTopFirst() {
+		using (var run = Ready()) {
+			var screen = run.Play(Start, "ControllerTown.OpenOption", "ControllerTown.OnClickOpenPurchaseAmulet",
+				"PurchaseInGameItemManager.OnClickPurchase", "key Escape", "key Escape").Split("> key Escape");
+			Assert.Contains("LblBody: Not enough soulstones.", screen[0]);
+			Assert.Contains("- Canvas/DialogManager/GOPanel/LblBody", screen[1]);
+			Assert.DoesNotContain("OptionDialog", screen[1]);
+			Assert.Contains("- ControllerTown/OptionDialog/GODialog/Manager/DDLang/Label", screen[2]);
 		}
 	}
 }
