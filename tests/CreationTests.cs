@@ -21,7 +21,7 @@ public class CreationTests {
 				"ControllerTown.OnClickOpenCharaCreation", "pick CharaCreationManager.DDConsumable 2",
 				"type CharaCreationManager.IPFName Tess", "CharaCreationManager.OnClickConfirmChara");
 			Assert.Contains("SOULSTONE/LblBody: <color=#F00>80</color>", screen);
-			Assert.True(screen.Contains("[scene main]") || screen.Contains("Scene 'main'"), screen);
+			Assert.Contains("[scene main]", screen);
 
 			save = SaveOf(run);
 			Assert.Equal(20, (double)save["Soulstone"]["used"]);
@@ -39,7 +39,6 @@ public class CreationTests {
 				"ControllerTown.OnClickOpenCharaCreation", "pick CharaCreationManager.DDConsumable 1",
 				"CharaCreationManager.OnClickConfirmChara");
 			Assert.Contains("LblBody: Not enough soulstones.", screen);
-			Assert.DoesNotContain("Scene 'main'", screen);
 			Assert.DoesNotContain("[scene main]", screen);
 			var save = SaveOf(run);
 			Assert.Empty(save["Charas"].AsArray());

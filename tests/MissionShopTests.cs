@@ -17,25 +17,18 @@ public class MissionShopTests {
 	}
 
 	[Fact]
-	public void AMissionsProgressReachesItsRewardOnce() {
+	public void AShopItemIsPaidAndLeavesTheListAndItsMissionRewardsOnce() {
 		using (var run = new GameRun()) {
-			var screen = run.Play(Start, Shop, Tap, Yes, Close, Tap, Yes, Close, "ControllerTown.OnClickOpenMissionDaily",
+			var screen = run.Play(Start, Shop, Tap, Yes, Close, Tap, Yes, Close, "screen", "ControllerTown.OnClickOpenMissionDaily",
 				"ControllerTown.OnClickRestartGame", Start, "DialogManager.CloseDialog", Close,
 				"ControllerTown.OnClickRestartGame", Start);
-			Assert.Matches("LblProgress(#\\d)?: 2/2", After(screen, "ControllerTown.OnClickOpenMissionDaily"));
-			Assert.Single(Regex.Matches(screen, "Mission complete: Buy 2 items at the shop"));
-			Assert.Contains("GOLDSHARD/LblBody: 3", After(screen, "ControllerTown.OnClickRestartGame"));
-		}
-	}
-
-	[Fact]
-	public void AShopItemIsPaidGrantedAndANonRepeatableOneLeavesTheList() {
-		using (var run = new GameRun()) {
-			var screen = run.Play(Start, Shop, Tap, Yes, Close, Tap, Yes, Close, Shop);
 			Assert.Contains("LblBody: Buy Job Thief for 60 Soulstones?", screen);
 			Assert.Contains("ReceiveDlg/LblBody: Job Thief", screen);
 			Assert.Contains("SOULSTONE/LblBody: 40", screen);
-			Assert.DoesNotContain("Job Thief", After(screen, Shop));
+			Assert.DoesNotMatch("GridMissionRow\\(Clone\\)/LblBody(#\\d)?: Job Thief", After(screen, "screen").Split("\n> ")[0]);
+			Assert.Matches("LblProgress(#\\d)?: 2/2", After(screen, "ControllerTown.OnClickOpenMissionDaily"));
+			Assert.Single(Regex.Matches(screen, "Mission complete: Buy 2 items at the shop"));
+			Assert.Contains("GOLDSHARD/LblBody: 3", After(screen, "ControllerTown.OnClickRestartGame"));
 		}
 	}
 

@@ -1,5 +1,5 @@
 // A run in the main scene (issue 8): a won battle and its rewards, a defeat ending the run, an escape,
-// a floor cleared, a roamer (an earlier run's corpse), and the damage and cooldown rules. Each test plays on its own copy of data/ (the
+// a floor cleared, a roamer (an earlier run's corpse), a run taken up again, and the damage and cooldown rules. Each test plays on its own copy of data/ (the
 // rooms: always an enemy; the enemies as the test needs them).
 using System;
 using System.IO;
@@ -59,9 +59,10 @@ public class RunTests {
 	}
 
 	[Fact]
-	public void ADefeatEndsTheRunAndPostsTheCorpseToTheRanking() {
+	public void ADefeatEndsTheRunAndTheCorpseRoamsForOthers() {
 		using (var run = Run(edits: new[] { ("enemy", "ENE00001", "HP", "100"), ("enemy", "ENE00001", "MiscState", "[\"STR,500\"]") })) {
-			File.WriteAllText(Path.Combine(run.Home, "playerprefs.json"), "{\"ints\":{\"PlatformLogin\":1}}");
+			var prefs = Path.Combine(run.Home, "playerprefs.json");
+			File.WriteAllText(prefs, "{\"ints\":{\"PlatformLogin\":1}}");
 			var screen = run.Play(Taps(NewCharacter, Enter, Slash, "screen", "DialogManager.CloseDialog"));
 			Assert.Contains("fell on 1F. Score 0. The run is over.", Shot(screen, 1));
 			Assert.Contains("[scene town]", screen.Substring(screen.LastIndexOf("> DialogManager.CloseDialog")));
@@ -69,6 +70,31 @@ public class RunTests {
 			var rows = run.ServerRows()["score"];
 			Assert.Contains("JOB00001", rows["Score-v1.0.0"].ToJsonString());
 			Assert.NotNull(rows["Score-v1.0.0-JOB00001"]);
+			var dead = System.Text.RegularExpressions.Regex.Match(screen, "(\\S+) fell on 1F").Groups[1].Value;
+			// A new device on the same server: every enemy is a roamer, and Slash (Power 10) fells it at once.
+			File.Delete(prefs);
+			var master = Path.Combine(run.Home, "data", "master");
+			var gv = Path.Combine(master, "NewestGameVariables.json");
+			File.WriteAllText(gv, File.ReadAllText(gv).Replace("\"DungeonRoamerRate\":0", "\"DungeonRoamerRate\":100"));
+			GameRun.SetCell(Path.Combine(master, "skill.json"), "SKL00001", "DataJson", "[{\"Type\": \"Attack\", \"Power\": \"10\", \"Relate\": \"STR\"}]");
+			screen = run.Play(Taps(NewCharacter, "screen", Enter, "screen", Slash, "screen"));
+			Assert.Contains("Type0/LblName: Corpse", Shot(screen, 1));
+			Assert.Contains("EnemyBattlerVisual/LblName: " + dead + " Lv1", Shot(screen, 2));
+			Assert.Contains("EnemyBattlerVisual/LblHP: HP 120/120", Shot(screen, 2));
+			// A win: 1 FoD for the floor and GainFoDByVersus (5) for the roamer.
+			Assert.Contains("FLAGOFDEATH/LblBody: 6", Shot(screen, 3));
+		}
+	}
+
+	[Fact]
+	public void TappingACharacterInARunTakesItUpAgain() {
+		using (var run = Run()) {
+			run.Play(Taps(NewCharacter, Enter, Slash));
+			var screen = run.Play("ControllerTitle.OnClickGameStart", "PrefabDialogManager.CloseDialog", "GridSelectCharaRow.OnClickEvent");
+			var resumed = screen.Substring(screen.LastIndexOf("> GridSelectCharaRow.OnClickEvent"));
+			Assert.Contains("[scene main]", resumed);
+			Assert.Contains("LblCurrent: Here", resumed);
+			Assert.Contains("SCORE/LblBody: <color=#FFF>10</color>", resumed);
 		}
 	}
 
@@ -98,27 +124,6 @@ public class RunTests {
 			Assert.Contains("SCORE/LblBody: <color=#FFF>500</color>", cleared);
 			Assert.Contains("ToastManager/GOPanel/LblBody: Learned ", cleared);
 			Assert.Contains("ToastManager/GOPanel/LblBody: New equipment: ", Shot(screen, 4));
-		}
-	}
-
-	[Fact]
-	public void ARoamerIsTheCorpseOfAnEarlierRun() {
-		using (var run = Run(edits: new[] { ("enemy", "ENE00001", "HP", "100"), ("enemy", "ENE00001", "MiscState", "[\"STR,500\"]") })) {
-			var prefs = Path.Combine(run.Home, "playerprefs.json");
-			File.WriteAllText(prefs, "{\"ints\":{\"PlatformLogin\":1}}");
-			var dead = System.Text.RegularExpressions.Regex.Match(run.Play(Taps(NewCharacter, Enter, Slash, "DialogManager.CloseDialog")), "(\\S+) fell on 1F").Groups[1].Value;
-			// A new device on the same server: every enemy is a roamer, and Slash (Power 10) fells it at once.
-			File.Delete(prefs);
-			var master = Path.Combine(run.Home, "data", "master");
-			var gv = Path.Combine(master, "NewestGameVariables.json");
-			File.WriteAllText(gv, File.ReadAllText(gv).Replace("\"DungeonRoamerRate\":0", "\"DungeonRoamerRate\":100"));
-			GameRun.SetCell(Path.Combine(master, "skill.json"), "SKL00001", "DataJson", "[{\"Type\": \"Attack\", \"Power\": \"10\", \"Relate\": \"STR\"}]");
-			var screen = run.Play(Taps(NewCharacter, "screen", Enter, "screen", Slash, "screen"));
-			Assert.Contains("Type0/LblName: Corpse", Shot(screen, 1));
-			Assert.Contains("EnemyBattlerVisual/LblName: " + dead + " Lv1", Shot(screen, 2));
-			Assert.Contains("EnemyBattlerVisual/LblHP: HP 120/120", Shot(screen, 2));
-			// A win: 1 FoD for the floor and GainFoDByVersus (5) for the roamer.
-			Assert.Contains("FLAGOFDEATH/LblBody: 6", Shot(screen, 3));
 		}
 	}
 

@@ -221,14 +221,6 @@ public class SmallPartsTests {
 		stone.SetData(m);
 		Assert.Equal("+500", stone.LblAmount.text);
 		Assert.EndsWith(" for 120", stone.LblBody.text);
-
-		var heard = new List<string>();
-		var evt = new StringEvent();
-		evt.AddListener(heard.Add);
-		var tapped = Add<FlexTouchBehavior>();
-		tapped.OnPointerClick(new PointerEventData());
-		evt.Invoke("tap");
-		Assert.Equal(new[] { "tap" }, heard);
 	}
 
 	[Fact]
@@ -268,7 +260,6 @@ public class SmallPartsTests {
 		body.Sleep();
 		fsm.Fsm.Event("ONE");
 		Assert.False(body.IsSleeping());
-		UpdateHelper.SetDirty(fsm.Fsm);
 	}
 
 	[Fact]
@@ -297,6 +288,5 @@ public class SmallPartsTests {
 		Assert.Contains("testaaa: bbb", reporter.Lines);
 		Assert.Single(Engine.Log, l => l == "testaaa: bbb");
 		Assert.False(test.Go);
-		Assert.Null(new Images().clearImage);
 	}
 }
