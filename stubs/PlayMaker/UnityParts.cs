@@ -14,14 +14,12 @@ namespace UnityEngine {
 
 	public class Animation : Behaviour {
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-		public void AddClip(AnimationClip clip, string newName) { states[newName] = new AnimationState { clip = clip, name = newName }; }
+		public void AddClip(AnimationClip clip, string newName) { states[newName] = new AnimationState(); }
 		// Null when no clip of that name was added, as in Unity.
 		public AnimationState this[string name] { get { return states.TryGetValue(name, out var s) ? s : null; } }
 	}
 
 	public class AnimationState {
-		public AnimationClip clip;
-		public string name;
 		public readonly List<(Transform mix, bool recursive)> MixingTransforms = new List<(Transform, bool)>();
 		public void AddMixingTransform(Transform mix, bool recursive) { MixingTransforms.Add((mix, recursive)); }
 	}

@@ -37,13 +37,11 @@ namespace UnityEngine {
 		public bool loop { get; set; }
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = clip != null; }
-		public void Stop() { isPlaying = false; }
 		public void PlayOneShot(AudioClip clip, float volumeScale) {}
 	}
 
 	public static class Resources {
 		public static T Load<T>(string path) where T : Object { return null; }
-		public static Object Load(string path) { return null; }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
 		/// <summary>Every live GameObject and component of the type, inactive ones too.</summary>
 		public static T[] FindObjectsOfTypeAll<T>() where T : Object { return FindObjectsOfTypeAll(typeof(T)).Cast<T>().ToArray(); }

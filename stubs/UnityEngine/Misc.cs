@@ -12,11 +12,8 @@ namespace UnityEngine {
 	public static class Debug {
 		static string Str(object message) { return message == null ? "Null" : message.ToString(); }
 		public static void Log(object message) { Engine.Log.Add(Str(message)); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Engine.Log.Add("Warning: " + Str(message)); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Engine.Log.Add("Error: " + Str(message)); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Engine.Log.Add("Exception: " + exception); }
 	}
 
@@ -63,11 +60,11 @@ namespace UnityEngine {
 
 	// Inspector attributes: they only mark fields and classes.
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+	public class HeaderAttribute : Attribute { public HeaderAttribute(string header) {} }
 	[AttributeUsage(AttributeTargets.Field)]
-	public class TooltipAttribute : Attribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
+	public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) {} }
 	[AttributeUsage(AttributeTargets.Field)]
-	public class MultilineAttribute : Attribute { public readonly int lines; public MultilineAttribute() { lines = 3; } public MultilineAttribute(int lines) { this.lines = lines; } }
+	public class MultilineAttribute : Attribute { public MultilineAttribute() {} public MultilineAttribute(int lines) {} }
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class SerializeField : Attribute {}
 	[AttributeUsage(AttributeTargets.Class)]
@@ -75,7 +72,7 @@ namespace UnityEngine {
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) {} }
 	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
+	public sealed class CreateAssetMenuAttribute : Attribute {}
 }
 
 namespace UnityEngine.Assertions {

@@ -16,7 +16,6 @@ namespace UnityEngine {
 			set { if (this is Component c && c.go != null) c.go.name = value; else m_Name = value; }
 		}
 
-		public static implicit operator bool(Object o) { return (object)o != null && !o.destroyed; }
 		public static bool operator ==(Object a, Object b) {
 			bool an = (object)a == null || a.destroyed, bn = (object)b == null || b.destroyed;
 			return an || bn ? an && bn : ReferenceEquals(a, b);
@@ -111,9 +110,5 @@ namespace UnityEngine {
 		}
 	}
 
-	public class UnityException : Exception {
-		public UnityException() {}
-		public UnityException(string message) : base(message) {}
-		public UnityException(string message, Exception innerException) : base(message, innerException) {}
-	}
+	public class UnityException : Exception {}
 }

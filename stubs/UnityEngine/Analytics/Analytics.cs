@@ -1,4 +1,4 @@
-// Stand-in for Unity Analytics (engine service, not rebuilt): records the user id and the custom events and sends nothing.
+// Stand-in for Unity Analytics (engine service, not rebuilt): sends nothing.
 using System.Collections.Generic;
 
 namespace UnityEngine.Analytics
@@ -7,10 +7,7 @@ namespace UnityEngine.Analytics
 
 	public static class Analytics
 	{
-		public static string UserId;
-		public static readonly List<string> Events = new List<string>();
-
-		public static AnalyticsResult SetUserId(string userId) { UserId = userId; return AnalyticsResult.Ok; }
-		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData) { Events.Add(customEventName); return AnalyticsResult.Ok; }
+		public static AnalyticsResult SetUserId(string userId) { return AnalyticsResult.Ok; }
+		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData) { return AnalyticsResult.Ok; }
 	}
 }

@@ -26,17 +26,10 @@ namespace UnityEngine.UI {
 	public class Slider : Selectable {
 		public class SliderEvent : UnityEvent<float> {}
 		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-		public float minValue { get; set; } = 0f;
-		public float maxValue { get; set; } = 1f;
 		float m_Value;
 		public float value {
 			get { return m_Value; }
-			set {
-				float v = Mathf.Clamp(value, minValue, maxValue);
-				if (m_Value == v) return;
-				m_Value = v;
-				onValueChanged.Invoke(v);
-			}
+			set { if (m_Value == value) return; m_Value = value; onValueChanged.Invoke(value); }
 		}
 	}
 
