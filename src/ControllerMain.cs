@@ -49,10 +49,14 @@ public class ControllerMain : Singleton<ControllerMain>
 
 	/// <summary>
 	/// A run starts in an empty room of its floor, four rooms ahead; a run taken up again goes on
-	/// with its current event (its battle, if one was on).
+	/// with its current event (its battle, if one was on: the saved enemy counts only while the
+	/// "InBattle" flag is set).
 	/// </summary>
 	void Start() {
 		var chara = CurrentChara;
+		if (!PPFlgHelper.Get("InBattle:" + chara.OpenKey)) {
+			chara.CurrentEnemyBattler = null;
+		}
 		if (chara.CurrentRoom == null) {
 			chara.CurrentRoom = new StoredRoomData();
 			chara.SetNewFloor();
@@ -107,8 +111,9 @@ public class ControllerMain : Singleton<ControllerMain>
 
 	/// <summary>
 	/// Opens the current room's next event: a battle, the end of the run ("defeat"), or a find
-	/// (an equip or a skill, given at once; "corpse-eq" forges an equip, "corpse-sk" and "coapse"
-	/// teach a learnable skill). With no event left, the room chooser opens.
+	/// (an equip or a skill, given at once; "corpse-eq" forges an equip, "corpse-lg" gives a legendary
+	/// arm not held yet (else any), "corpse-sk" and "coapse" teach a learnable skill). With no event
+	/// left, the room chooser opens.
 	/// </summary>
 	public void OpenCurrentEvent() {
 		var chara = CurrentChara;
@@ -137,6 +142,12 @@ public class ControllerMain : Singleton<ControllerMain>
 		if (ev.RoomType == "corpse-eq" && ev.PickingItem == null) {
 			ev.PickingPos = Random.Range(0, 3);
 			ev.PickingItem = chara.CreateForgedEquip(ev.PickingPos);
+		}
+		if (ev.RoomType == "corpse-lg" && ev.PickingItem == null) {
+			var lg = Masters.GetOneByCond("legendarm", m => !UserData.Instance.HasLegendary(m.ID), true) ?? Masters.GetOneByCond("legendarm", m => true, true);
+			ev.PickingPos = lg.ThisPos;
+			ev.PickingItem = new StoredEquipData() { DispImage = lg.DispImage, States = lg.MiscStateIn(), IsLegend = true, ParentID = lg.ID };
+			UserData.Instance.AddNewLegendary(lg.ID);
 		}
 		if ((ev.RoomType == "corpse-sk" || ev.RoomType == "coapse") && ev.PickingItem == null && S.N(ev.PickingSkillID)) {
 			var learn = Masters.GetOneByCond("skill", m => m.ForLearn && !m.ForAmulet && b.Skills.All(s => s.SkillID != m.ID), true);
@@ -191,7 +202,7 @@ public class ControllerMain : Singleton<ControllerMain>
 	}
 
 	/// <summary>
-	/// The enemy of a battle room: the season's boss, the dungeon's 25F or 100F boss, or a random
+	/// The enemy of a battle room: the season's boss (after its season, a plain enemy), the dungeon's 25F or 100F boss, or a random
 	/// "enemy" row of the room's kind (BossFlg 1 boss, 2 prophet, 3 conquest, 4 disaster, 0 else)
 	/// whose Rank (first floor) is reached. Its level is DefaultLevel plus the floors below (3
 	/// more when risky); its params come from MiscState, its skills from PossSkills.
@@ -199,7 +210,7 @@ public class ControllerMain : Singleton<ControllerMain>
 	StoredBattlerData NewEnemy(string type) {
 		var chara = CurrentChara;
 		var flg = type == "boss" ? 1 : type == "pbattle" ? 2 : type == "conquest" ? 3 : type == "disaster" ? 4 : 0;
-		var m = type == "seasonboss" ? ExMasterData.CurrentSeasonEvent().ThisBossEnemy()
+		var m = type == "seasonboss" && ExMasterData.CurrentSeasonEvent() != null ? ExMasterData.CurrentSeasonEvent().ThisBossEnemy()
 			: type == "d-boss-battle" ? chara.ThisDungeon().Boss25F()
 			: type == "boss100-battle" ? chara.ThisDungeon().Boss100F()
 			: Masters.GetOneByCond("enemy", e => e.BossFlg == flg && e.Rank <= chara.CurrentFloor, true);

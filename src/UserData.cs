@@ -821,6 +821,11 @@ public class UserData : Singleton<UserData>
 		return HasStrKey ("Legendary-" + id);
 	}
 
+	public void AddNewLegendary (string id)
+	{
+		SetStrKey ("Legendary-" + id);
+	}
+
 	public List<string> GainedLegendary ()
 	{
 		return StrKeysWith ("Legendary-");

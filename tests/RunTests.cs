@@ -1,5 +1,6 @@
 // A run in the main scene (issue 8): a won battle and its rewards, a defeat ending the run, an escape,
-// a floor cleared, a roamer (an earlier run's corpse), a run taken up again, and the damage and cooldown rules. Each test plays on its own copy of data/ (the
+// a floor cleared, a roamer (an earlier run's corpse), a run taken up again (also after a kill), legendary arm
+// finds, a season boss room after its season, and the damage and cooldown rules. Each test plays on its own copy of data/ (the
 // rooms: always an enemy; the enemies as the test needs them).
 using System;
 using System.IO;
@@ -176,7 +177,7 @@ public class RunTests {
 	}
 
 	[Fact]
-	public void The25FBossClearsTheDungeonAndEvent55Follows() {
+	public void The25FBossClearsTheDungeonAndEvent55FollowsAfterAQuit() {
 		// No equipment gives HP, so the HP an event adds shows alone.
 		using (var run = Run(bossAfter: 1, edits: new[] { ("enemy", "ENE00003", "HP", "1"), ("effect", "EFR00001", "UseInEquip", "0") })) {
 			run.Play(Taps(NewCharacter));
@@ -185,16 +186,43 @@ public class RunTests {
 			save["Charas"][0]["CurrentRoom"] = null;
 			run.SetPref("UqgwrrCj", save.ToJsonString());
 			var screen = run.Play("ControllerTitle.OnClickGameStart", "PrefabDialogManager.CloseDialog", "GridSelectCharaRow#1.OnClickEvent",
-				Enter, "screen", Slash, "wait 4", "screen", "ConfirmManager.CloseDialog true", "wait 4", "screen");
+				Enter, "screen", Slash, "wait 4", "screen");
 			Assert.Contains("EnemyBattlerVisual/LblName: Ogre Lv29", Shot(screen, 1));
 			Assert.Contains("Dungeon-DG000000", run.Pref("UqgwrrCj"));
 			var asked = Shot(screen, 2);
 			Assert.Contains("ConfirmManager/GOPanel/LblBody: An altar stands where the foe fell.", asked);
-			// Yes: HP +20 and a battle.
-			var battle = Shot(screen, 3);
+			// Quit at the question, then taken up again, yes: HP +20 and a battle with a new enemy, not the slain boss.
+			screen = run.Play("ControllerTitle.OnClickGameStart", "PrefabDialogManager.CloseDialog", "GridSelectCharaRow#1.OnClickEvent",
+				"ConfirmManager.CloseDialog true", "wait 4", "screen");
+			var battle = Shot(screen, 1);
 			Assert.Contains("EnemyBattlerVisual/LblName: Slime Lv26", battle);
 			var maxHP = new System.Text.RegularExpressions.Regex("PlayerBattlerVisual/LblHP: HP \\d+/(\\d+)");
 			Assert.Equal(int.Parse(maxHP.Match(asked).Groups[1].Value) + 20, int.Parse(maxHP.Match(battle).Groups[1].Value));
+		}
+	}
+
+	[Fact]
+	public void AncientboxFindsLegendaryArmsThatOpenInTheDictionary() {
+		using (var run = Run(edits: new[] { ("job", "JOB00001", "MiscState", "[\"Ancientbox,1\"]") })) {
+			var screen = run.Play(Taps(NewCharacter, Enter, Slash, "wait 4", Enter, Slash, "wait 4"));
+			// One of each row: Dawn Blade and Moon Staff.
+			Assert.Contains("ToastManager/GOPanel/LblBody: New equipment: STR +5, Luck +2", screen);
+			Assert.Contains("ToastManager/GOPanel/LblBody: New equipment: INT +5", screen);
+			screen = run.Play("ControllerTitle.OnClickGameStart", "PrefabDialogManager.CloseDialog", "ControllerTown.OpenDictLegend");
+			Assert.Contains("ListDicts/LblPercent: 100.00%", screen);
+		}
+	}
+
+	[Fact]
+	public void ASeasonBossRoomAfterItsSeasonIsAPlainBattle() {
+		using (var run = Run(edits: new[] { ("season", "SEA00001", "EndAt", "2025/01/01 00:00:00") })) {
+			run.Play(Taps(NewCharacter));
+			var save = JsonNode.Parse(run.Pref("UqgwrrCj"));
+			save["Charas"][0]["NextRooms"][0]["NewRoomEvents"][0]["RoomType"] = "seasonboss";
+			run.SetPref("UqgwrrCj", save.ToJsonString());
+			var screen = run.Play("ControllerTitle.OnClickGameStart", "PrefabDialogManager.CloseDialog", "GridSelectCharaRow.OnClickEvent", "screen", Enter, "screen");
+			Assert.Contains("Type0/LblName: Season Boss", Shot(screen, 1));
+			Assert.Contains("EnemyBattlerVisual/LblName: Slime Lv1", Shot(screen, 2));
 		}
 	}
 }
