@@ -210,7 +210,8 @@ public class ControllerMain : Singleton<ControllerMain>
 	StoredBattlerData NewEnemy(string type) {
 		var chara = CurrentChara;
 		var flg = type == "boss" ? 1 : type == "pbattle" ? 2 : type == "conquest" ? 3 : type == "disaster" ? 4 : 0;
-		var m = type == "seasonboss" && ExMasterData.CurrentSeasonEvent() != null ? ExMasterData.CurrentSeasonEvent().ThisBossEnemy()
+		var season = type == "seasonboss" ? ExMasterData.CurrentSeasonEvent() : null;
+		var m = season != null ? season.ThisBossEnemy()
 			: type == "d-boss-battle" ? chara.ThisDungeon().Boss25F()
 			: type == "boss100-battle" ? chara.ThisDungeon().Boss100F()
 			: Masters.GetOneByCond("enemy", e => e.BossFlg == flg && e.Rank <= chara.CurrentFloor, true);
