@@ -340,7 +340,7 @@ public class BattleManager : Singleton<BattleManager>
 			{
 			}
 			else
-			if ((chara.GetSpreadCurseValue("FSP00070") > 0) && cbattler.IsBoss)
+			if ((chara.GetSpreadCurseValue("FSP00070") > 0) && ebattler.IsBoss)
 			{ }
 			else
 			{
@@ -426,9 +426,9 @@ public class BattleManager : Singleton<BattleManager>
 
 				if (GrowthTargets.Count > 0)
 				{
-					// A random comparer is used only to shuffle; the first element after sorting
+					// A random sort key is used only to shuffle; the first element after sorting
 					// is the chosen state to grow.
-					GrowthTargets.Sort((a, b) => UnityEngine.Random.Range(-1, 2));
+					GrowthTargets = GrowthTargets.OrderBy(s => NumberHelper.Dice(0, 100)).ToList();
 					var t = GrowthTargets.FirstOrDefault();
 					cbattler.AddFoodParam(t.ParamKey, t.value);
 					cbattler.AddPopupVisual(L.CL(string.Format("+{0}!", t.ThisEffect().DispName), "FB0"), string.Empty);
@@ -718,13 +718,14 @@ public class BattleManager : Singleton<BattleManager>
 			{
 				if (chara.CurrentFloor > chara.SeasonBossFloor)
 				{
-					chara.SeasonBossFloor = chara.CurrentFloor + UnityEngine.Random.Range(Masters.Values.SeasonBossAppearFloorAddMinOnFragrance, Masters.Values.SeasonBossAppearFloorAddMaxOnFragrance + 1);
 					if (cbattler.GetParamValue("Fragrance") > 0)
 					{
+						chara.SeasonBossFloor = chara.CurrentFloor + UnityEngine.Random.Range(Masters.Values.SeasonBossAppearFloorAddMinOnFragrance, Masters.Values.SeasonBossAppearFloorAddMaxOnFragrance + 1);
 						chara.SeasonBossRoomNum = UnityEngine.Random.Range(Masters.Values.SeasonBossAppearRoomMinOnFragrance, Masters.Values.SeasonBossAppearRoomMaxOnFragrance + 1);
 					}
 					else
 					{
+						chara.SeasonBossFloor = chara.CurrentFloor + UnityEngine.Random.Range(Masters.Values.SeasonBossAppearFloorAddMin, Masters.Values.SeasonBossAppearFloorAddMax + 1);
 						chara.SeasonBossRoomNum = UnityEngine.Random.Range(Masters.Values.SeasonBossAppearRoomMin, Masters.Values.SeasonBossAppearRoomMax + 1);
 					}
 				}
@@ -737,7 +738,7 @@ public class BattleManager : Singleton<BattleManager>
 					// The prophet boss is rescheduled one to three floors ahead once the player
 					// has passed its floor; Range's upper bound is exclusive.
 					chara.ProphetBossFloor = UnityEngine.Random.Range(chara.CurrentFloor + 1, chara.CurrentFloor + 4);
-					chara.ProphetBossRoomNum = UnityEngine.Random.Range(Masters.Values.ProphetBossAppearRoomMin, Masters.Values.ProphetBossAppearRoomMax);
+					chara.ProphetBossRoomNum = UnityEngine.Random.Range(Masters.Values.ProphetBossAppearRoomMin, Masters.Values.ProphetBossAppearRoomMax + 1);
 				}
 			}
 

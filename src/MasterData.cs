@@ -80,7 +80,7 @@ public class MasterData
             return CachedNumbers[key];
         }
 		if (this.Data.ContainsKey (key)) {
-            CachedNumbers[key] = double.Parse( this.Data [key]);
+            CachedNumbers[key] = double.Parse( this.Data [key], System.Globalization.CultureInfo.InvariantCulture);
 			return CachedNumbers[key];
 		}
 		return 0;

@@ -18,6 +18,7 @@ public class Masters : Singleton<Masters>{
 	public void Init(UnityEngine.Events.UnityAction<bool> OnEnd){
 		AllMasterList.Clear ();
 		MasterIDList.Clear ();
+		LoadedMasterList.Clear ();
 		sumnum = MasterNames.Length;
 		LoadMasterByAB (MasterNames.First (), MasterNames.Skip (1).ToArray (), OnEnd);
 	}

@@ -65,7 +65,7 @@ public class PossItems : Dictionary<string, NumberSet>
     public bool NotYet( string key )
     {
         // Records ownership as a side effect, so it returns true only on the first call for a key.
-        if (!Has(key))
+        if (!Has(key) && this[key].gain < 1)
         {
             Set(key, 1);
             return true;

@@ -62,7 +62,7 @@ public class StringSet : List<string>
 	public void Limit(int num)
 	{
 		// Removes from the front, keeping the newest num entries; 0 or less clears the list.
-		while (this.Count > num)
+		while (this.Count > Math.Max(num, 0))
 			this.RemoveAt(0);
 	}
 

@@ -250,7 +250,7 @@ public class RulesTests {
 		poss.Gain("A", 5, 3);
 		Assert.Equal(3, poss.Amount("A"));
 		poss.Lose("A", 10);
-		Assert.True(poss.NotYet("B") && !poss.NotYet("B"));
+		Assert.True(poss.NotYet("B") && !poss.NotYet("B") && !poss.NotYet("A"));
 		heard.Clear();
 		poss.Set("C", 2.5);
 		Assert.Equal(new[] { "C=2.5", "C=2.5" }, heard);

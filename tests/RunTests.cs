@@ -130,7 +130,9 @@ public class RunTests {
 
 	[Fact]
 	public void DamageAndCooldowns() {
-		using (var run = Run(edits: new[] { ("enemy", "ENE00001", "HP", "100") })) {
+		// On a device whose numbers take a decimal comma; the table writes the Slime's HP as 100.0.
+		using (var run = Run(edits: new[] { ("enemy", "ENE00001", "HP", "100.0") })) {
+			run.Env["LC_ALL"] = "de_DE.UTF-8";
 			var aid = "GridUsableSkillRow#2.OnClickEvent";
 			var screen = run.Play(Taps(NewCharacter, Enter, Slash, "screen", aid, "screen", aid, "screen"));
 			// Slash: Power 1 × (10 + STR 5) = 15; the Slime's Slash: 1 × (10 + 0) = 10.
@@ -166,6 +168,7 @@ public class RunTests {
 			var gv = Path.Combine(run.Home, "data", "master", "NewestGameVariables.json");
 			var v = JsonNode.Parse(File.ReadAllText(gv));
 			v["SeasonBossAppearFloorStartMin"] = 2; v["SeasonBossAppearFloorStartMax"] = 2; v["SeasonBossAppearRoomMin"] = 1; v["SeasonBossAppearRoomMax"] = 1;
+			v["SeasonBossAppearFloorAddMin"] = 5; v["SeasonBossAppearFloorAddMax"] = 5;
 			File.WriteAllText(gv, v.ToJsonString());
 			var screen = run.Play(Taps(NewCharacter, "screen", Enter, Slash, "wait 4", "screen", Enter, "screen", Slash, "wait 4", "screen"));
 			Assert.DoesNotContain("Season Boss", Shot(screen, 1));
@@ -173,6 +176,12 @@ public class RunTests {
 			Assert.Contains("EnemyBattlerVisual/LblName: Cave Bat Lv2", Shot(screen, 3));
 			// The kill sends the season boss some floors on.
 			Assert.DoesNotContain("Season Boss", Shot(screen, 4));
+			// A season boss floor passed without its room: the floor boss's kill (3F) sets it AddMin to AddMax floors on.
+			var save = JsonNode.Parse(run.Pref("UqgwrrCj"));
+			save["Charas"][0]["SeasonBossFloor"] = 1;
+			run.SetPref("UqgwrrCj", save.ToJsonString());
+			run.Play("ControllerTitle.OnClickGameStart", "PrefabDialogManager.CloseDialog", "GridSelectCharaRow.OnClickEvent", Enter, Slash, "wait 4");
+			Assert.Equal(8, (int)JsonNode.Parse(run.Pref("UqgwrrCj"))["Charas"][0]["SeasonBossFloor"]);
 		}
 	}
 
