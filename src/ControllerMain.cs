@@ -253,7 +253,7 @@ public class ControllerMain : Singleton<ControllerMain>
 		var b = chara.CharaBattler;
 		ConfirmManager.OpenDialog(scene.DispDesc, L.S(scene.YesText), L.S(scene.NoText), yes => {
 			foreach (var a in LitJson.JsonMapper.ToObject<System.Collections.Generic.List<EventSceneActionData>>(yes ? scene.YesData : scene.NoData)) {
-				var value = a.ContainsKey("Value") ? double.Parse(a["Value"]) : 0;
+				var value = a.ContainsKey("Value") ? double.Parse(a["Value"], System.Globalization.CultureInfo.InvariantCulture) : 0;
 				if (a.Type() == "GainParam") {
 					b.AddNewParam(a["ParamKey"], value);
 				} else if (a.Type() == "Trap") {

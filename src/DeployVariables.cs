@@ -118,7 +118,7 @@ public class DeployVariables : ScriptableObject {
 		if (row != null) {
 			// RewardMasterID holds the discount percent: a price of 300 with 15 gives round(300 *
 			// 85 / 100) = 255.
-			return Mathf.RoundToInt(price * (100 - float.Parse (row.RewardMasterID)) / 100);
+			return Mathf.RoundToInt(price * (100 - float.Parse (row.RewardMasterID, System.Globalization.CultureInfo.InvariantCulture)) / 100);
 		}
 		return price;
 	}

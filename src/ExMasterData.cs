@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using LitJson;
+using System.Globalization;
 
 public class ExMasterData : MasterData {
 	public ExMasterData(){
@@ -138,7 +139,7 @@ public class ExMasterData : MasterData {
 			var master = Masters.GetOneByCond("effect",r => {
 				return r.ParamKey == id;
 			}, shuffle: false);
-			var val = double.Parse(arr.LastOrDefault());
+			var val = double.Parse(arr.LastOrDefault(), CultureInfo.InvariantCulture);
 			set.Add(new StoredStateData(){
 				EffectID = master.ID,
 				ParamKey = id,
@@ -154,7 +155,7 @@ public class ExMasterData : MasterData {
 		foreach(var s in ss){
 			var arr = s.Split(',');
 			var id = arr.FirstOrDefault();
-			var val = double.Parse(arr.LastOrDefault());
+			var val = double.Parse(arr.LastOrDefault(), CultureInfo.InvariantCulture);
 			var master = Masters.GetOneByCond("effect",r => {
 				return r.ParamKey == id;
 			}, shuffle: false);
@@ -173,7 +174,7 @@ public class ExMasterData : MasterData {
 		foreach(var s in ss){
 			var arr = s.Split(',');
 			var id = arr.FirstOrDefault();
-			var val = double.Parse(arr.LastOrDefault());
+			var val = double.Parse(arr.LastOrDefault(), CultureInfo.InvariantCulture);
 			var master = Masters.GetOneByCond("effect",r => {
 				return r.ParamKey == id;
 			}, shuffle: false);
@@ -192,7 +193,7 @@ public class ExMasterData : MasterData {
 		foreach(var s in ss){
 			var arr = s.Split(',');
 			var id = arr.FirstOrDefault();
-			var val = double.Parse(arr.LastOrDefault());
+			var val = double.Parse(arr.LastOrDefault(), CultureInfo.InvariantCulture);
 			var master = Masters.GetOneByCond("effect",r => {
 				return r.ParamKey == id;
 			}, shuffle: false);
@@ -664,7 +665,7 @@ public class ExMasterData : MasterData {
 				// This one is inverted: it passes only while the gained soulstones are still below
 				// the value.
 				double _gsso;
-				if(double.TryParse(prm1 , out _gsso)){
+				if(double.TryParse(prm1, CultureInfo.InvariantCulture, out _gsso)){
 					if(UserData.ThisData.Soulstone.gain >= _gsso){
 						return false;
 					}
@@ -672,7 +673,7 @@ public class ExMasterData : MasterData {
 				break;
 			case "SumSS":
 				double _sss;
-				if(double.TryParse(prm1,out _sss)){
+				if(double.TryParse(prm1, CultureInfo.InvariantCulture, out _sss)){
 					if(UserData.ThisData.Soulstone.Current() < _sss){
 						return false;
 					}
@@ -680,7 +681,7 @@ public class ExMasterData : MasterData {
 				break;
 			case "SumGS":
 				double _gss;
-				if(double.TryParse(prm1,out _gss)){
+				if(double.TryParse(prm1, CultureInfo.InvariantCulture, out _gss)){
 					if(UserData.ThisData.GoldenShard.Current() < _gss){
 						return false;
 					}
@@ -688,7 +689,7 @@ public class ExMasterData : MasterData {
 				break;
 			case "SumFoD":
 				double _fod;
-				if(double.TryParse(prm1,out _fod)){
+				if(double.TryParse(prm1, CultureInfo.InvariantCulture, out _fod)){
 					if(UserData.FoD.Current() < _fod){
 						return false;
 					}
@@ -696,7 +697,7 @@ public class ExMasterData : MasterData {
 				break;
 			case "MaxFloor":
 				double _maxfl;
-				if(double.TryParse(prm1,out _maxfl)){
+				if(double.TryParse(prm1, CultureInfo.InvariantCulture, out _maxfl)){
 					if(_maxfl > UserData.FreeVal("ClearedFloorMax")){
 						return false;
 					}
@@ -704,7 +705,7 @@ public class ExMasterData : MasterData {
 				break;
 			case "BestScore":
 				double _bestsc;
-				if(double.TryParse(prm1,out _bestsc)){
+				if(double.TryParse(prm1, CultureInfo.InvariantCulture, out _bestsc)){
 					if(_bestsc > UserData.FreeVal("BestScore")){
 						return false;
 					}
@@ -771,7 +772,7 @@ public class ExMasterData : MasterData {
 				break;
 			case "BargainNum":
 				double _bgnm;
-				if(double.TryParse(prm1,out _bgnm)){
+				if(double.TryParse(prm1, CultureInfo.InvariantCulture, out _bgnm)){
 					// This passes only while the bargain stock is below the value, like the
 					// capacity checks further on.
 					if(UserData.BargainStockNum() >= _bgnm){
@@ -781,7 +782,7 @@ public class ExMasterData : MasterData {
 				break;
 			case "FreeLab":
 				double frl;
-				if(double.TryParse(prm1 , out frl)){
+				if(double.TryParse(prm1, CultureInfo.InvariantCulture, out frl)){
 					// A value above 0 requires the free lab to be enabled. A value of 0 or less
 					// requires it to be disabled.
 					if(UserData.EnableFreeLab() != frl > 0){
@@ -809,7 +810,7 @@ public class ExMasterData : MasterData {
 				break;
 			case "CharaCapMax":
 				double ccpmax;
-				if(double.TryParse(prm1 , out ccpmax)){
+				if(double.TryParse(prm1, CultureInfo.InvariantCulture, out ccpmax)){
 					if(UserData.CHARA_NUM_MAX >= ccpmax){
 						return false;
 					}
@@ -817,7 +818,7 @@ public class ExMasterData : MasterData {
 				break;
 			case "PartsCapMax":
 				double lbpmax;
-				if(double.TryParse(prm1 , out lbpmax)){
+				if(double.TryParse(prm1, CultureInfo.InvariantCulture, out lbpmax)){
 					if(UserData.LAB_NUM_MAX >= lbpmax){
 						return false;
 					}
@@ -834,12 +835,12 @@ public class ExMasterData : MasterData {
 			case "FreeValG":
 				// The key comes from the part after ':'. The "G" form needs at least the value,
 				// and the "L" form needs at most the value.
-				if(UserData.FreeVal(prm2) < double.Parse(prm1)){
+				if(UserData.FreeVal(prm2) < double.Parse(prm1, CultureInfo.InvariantCulture)){
 					return false;
 				}
 				break;
 			case "FreeValL":
-				if(UserData.FreeVal(prm2) > double.Parse(prm1)){
+				if(UserData.FreeVal(prm2) > double.Parse(prm1, CultureInfo.InvariantCulture)){
 					return false;
 				}
 				break;
@@ -857,7 +858,7 @@ public class ExMasterData : MasterData {
 				if(ControllerMain.CurrentChara == null){
 					return false;
 				}
-				if(ControllerMain.CurrentChara.FreeVals.Amount(prm2) < double.Parse(prm1)){
+				if(ControllerMain.CurrentChara.FreeVals.Amount(prm2) < double.Parse(prm1, CultureInfo.InvariantCulture)){
 					return false;
 				}
 				break;
@@ -865,7 +866,7 @@ public class ExMasterData : MasterData {
 				if(ControllerMain.CurrentChara == null){
 					return false;
 				}
-				if(ControllerMain.CurrentChara.FreeVals.Amount(prm2) > double.Parse(prm1)){
+				if(ControllerMain.CurrentChara.FreeVals.Amount(prm2) > double.Parse(prm1, CultureInfo.InvariantCulture)){
 					return false;
 				}
 				break;
@@ -892,7 +893,7 @@ public class ExMasterData : MasterData {
 					var ss = action.Split(':');
 					var sk = ss.LastOrDefault();
 					var spn = 0d;
-					if(double.TryParse(prm1 , out spn)){
+					if(double.TryParse(prm1, CultureInfo.InvariantCulture, out spn)){
 						if(UserData.GetFreeValue(sk) <= spn){
 							return false;
 						}
@@ -1071,7 +1072,7 @@ public class ExMasterData : MasterData {
 		if(d == null){
 			return disc; 
 		}else{
-			return double.Parse(d.RewardMasterID);
+			return double.Parse(d.RewardMasterID, CultureInfo.InvariantCulture);
 		}
 	}
 	/// <summary>
@@ -1091,7 +1092,7 @@ public class ExMasterData : MasterData {
 			var spl = s.Split(',');
 			if (spl.Length == 2) {
 				if (spl.FirstOrDefault () == key) {
-					return double.Parse(spl.LastOrDefault());
+					return double.Parse(spl.LastOrDefault(), CultureInfo.InvariantCulture);
 				}
 			}
 		}

@@ -130,18 +130,18 @@ public class RunTests {
 
 	[Fact]
 	public void DamageAndCooldowns() {
-		// On a device whose numbers take a decimal comma; the table writes the Slime's HP as 100.0.
-		using (var run = Run(edits: new[] { ("enemy", "ENE00001", "HP", "100.0") })) {
+		// On a device whose numbers take a decimal comma; the table writes the Slime's HP as 100.0 and its STR as 1.0.
+		using (var run = Run(edits: new[] { ("enemy", "ENE00001", "HP", "100.0"), ("enemy", "ENE00001", "MiscState", "[\"STR,1.0\"]") })) {
 			run.Env["LC_ALL"] = "de_DE.UTF-8";
 			var aid = "GridUsableSkillRow#2.OnClickEvent";
 			var screen = run.Play(Taps(NewCharacter, Enter, Slash, "screen", aid, "screen", aid, "screen"));
-			// Slash: Power 1 × (10 + STR 5) = 15; the Slime's Slash: 1 × (10 + 0) = 10.
+			// Slash: Power 1 × (10 + STR 5) = 15; the Slime's Slash: 1 × (10 + STR 1) = 11.
 			var hit = Shot(screen, 1);
 			Assert.Contains("EnemyBattlerVisual/LblHP: HP 85/100", hit);
-			Assert.Contains("PlayerBattlerVisual/LblHP: HP 110/120", hit);
+			Assert.Contains("PlayerBattlerVisual/LblHP: HP 109/120", hit);
 			// First Aid (Power 1 × (10 + PIE 2) = 12, cooldown 3) heals and cools down for 3 turns.
 			var healed = Shot(screen, 2);
-			Assert.Contains("PlayerBattlerVisual/LblHP: HP 110/120", healed);
+			Assert.Contains("PlayerBattlerVisual/LblHP: HP 109/120", healed);
 			Assert.Contains("SkillList/GridList/GridUsableSkillRow(Clone)/LblCooldown: 3", healed);
 			Assert.Contains("This skill is cooling down.", Shot(screen, 3));
 		}
