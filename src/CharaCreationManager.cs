@@ -182,15 +182,13 @@ public class CharaCreationManager : MonoBehaviour
 		SetCurrentJob(CurrentJob);
 		
 		CurrentDungeon = ExMasterData.GetAvailableDungeons().FirstOrDefault();
-		// LblDistDungeon is set only in this branch. A saved dungeon that is no longer available
-		// falls back to the first available one.
+		// A saved dungeon that is no longer available falls back to the first available one.
 		if(!S.N(UserData.PossKey("LastDungeon"))){
 			ExMasterData d = Masters.GetByID(UserData.PossKey("LastDungeon"));
 			if(ExMasterData.GetAvailableDungeons().Contains(d))
 				CurrentDungeon = d;
-			
-			LblDistDungeon.text = CurrentDungeon.DispName;
 		}
+		LblDistDungeon.text = CurrentDungeon.DispName;
 		
 		// Passing a null row returns at once, so this call leaves the dungeon selection unchanged.
 		OnClickSelectDungeon(false, null);

@@ -56,7 +56,7 @@ public class GridPanelBase : MonoBehaviour {
 
     IEnumerator _SetData<T>(List<T> RowList) where T : RowDataBase
     {
-        // A new token makes a build still in progress stop at its next row, so only the latest
+        // A new token makes a build still in progress stop at its next object, so only the latest
         // SetData fills the list.
         int ThisRunningToken = RunningToken = UnityEngine.Random.Range(0, 100000000);
 
@@ -67,6 +67,7 @@ public class GridPanelBase : MonoBehaviour {
         {
             foreach (GameObject pr in PrefixPrefab)
             {
+                if (ThisRunningToken != RunningToken) { break;}
                 if (!IsDestroy)
                 {
                     GameObject go = GOHelper.AddLoadedUI(pr, GridList.transform);
@@ -86,16 +87,17 @@ public class GridPanelBase : MonoBehaviour {
 
         foreach (RowDataBase row in RowList)
         {
-            // Only the data rows check the token; prefix and suffix objects are still added by a
-            // build that has been replaced.
             if (ThisRunningToken != RunningToken) { break;}
             if (!IsDestroy)
             {
                 GameObject go = AddNewRow(row as T, null);
                 // Rows stay hidden until every object is created, then appear together one frame
-                // later.
-                go.SetActive(false);
-                gos.Add(go);
+                // later. An inactive GridList takes no rows.
+                if (go != null)
+                {
+                    go.SetActive(false);
+                    gos.Add(go);
+                }
             }
 
             if (UseIndicator)
@@ -109,6 +111,7 @@ public class GridPanelBase : MonoBehaviour {
         {
             foreach (GameObject pr in SuffixPrefab)
             {
+                if (ThisRunningToken != RunningToken) { break;}
                 if (!IsDestroy)
                 {
                     GameObject go = GOHelper.AddLoadedUI(pr, GridList.transform);
@@ -125,7 +128,7 @@ public class GridPanelBase : MonoBehaviour {
         }
 
         yield return null;
-        if (gos.Count > 0)
+        if (gos.Count > 0 && ThisRunningToken == RunningToken)
         {
             gos.ForEach(go =>
            {
@@ -138,7 +141,8 @@ public class GridPanelBase : MonoBehaviour {
         }
 
         yield return null;
-        if (!IsDestroy)
+        // A replaced build leaves the indicator and the scroll to the newer one.
+        if (!IsDestroy && ThisRunningToken == RunningToken)
         {
             AfterSetData();
         }

@@ -15,7 +15,8 @@ public class NeedToSaveWebManager : MonoBehaviour {
 	/// them.
 	/// </summary>
 	public static void SetState(bool val){
-		GOList.ForEach((NeedToSaveWebManager go)=>{
+		// A copy is walked, because turning an instance off removes it from GOList.
+		new List<NeedToSaveWebManager>(GOList).ForEach((NeedToSaveWebManager go)=>{
 			go.gameObject.SetActive(val);
 		});
 	}

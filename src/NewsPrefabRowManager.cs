@@ -30,7 +30,7 @@ public class NewsPrefabRowManager : GridRowBase<RowDataBase> {
 		if(!S.N(URLLang)) {
 			targetURL = L.S(URLLang);
 		} else {
-			targetURL = L.S(URLLang);
+			targetURL = DeployManager.IsJp ? URLJp : URLEn;
 		}
 		if(!S.N(URLTitleLang)) {
 			title = L.S(URLTitleLang);

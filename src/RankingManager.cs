@@ -50,7 +50,7 @@ public class RankingManager : Singleton<RankingManager> {
 
 	public void OnOpeningVersusRanking () {
 		SelectedListKey = "Versus-Result";
-		LblName.text = L.S("WORD_TOTAL_RANKING");
+		LblName.text = L.S("WORD_VERSUS");
 		OnChangeDDRankingJob();
 	}
 

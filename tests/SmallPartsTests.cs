@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using DG.Tweening;
 using GooglePlayGames.Native.Cwrapper;
 using GooglePlayGames.Native.PInvoke;
 using HutongGames.PlayMaker;
@@ -77,6 +78,10 @@ public class SmallPartsTests {
 		onAndroid.SetActive(true);
 		Engine.Step();
 		Assert.True(enabler.Target == null);
+
+		var saveButton = Add<NeedToSaveWebManager>();
+		NeedToSaveWebManager.SetState(false);
+		Assert.False(saveButton.gameObject.activeSelf);
 
 		var kept = Add<DontDestroy>();
 		Engine.RegisterScene("empty", () => { });
@@ -197,6 +202,42 @@ public class SmallPartsTests {
 		text.MoveTo = new Vector2(30, 0);
 		Run(2.6f);
 		Assert.False(text.gameObject.activeSelf);
+
+		var receive = Add<ReceiveDialogManager>();
+		receive.GOAnime = new GameObject("anime");
+		receive.LblBody = Child<Text>(receive, "body");
+		receive.ImgIcon = Child<Image>(receive, "icon");
+		receive.ImgChest = Child<Image>(receive, "chest");
+		receive.SetVisual("50 Flags of Death", "IconFlag", true);
+		receive.SetVisual("5 Golden Shards", "IconShard", true);
+		Assert.Equal(3, receive.ImgChest.transform.DOKill());
+	}
+
+	[Fact]
+	public void AListIsFilledByItsLatestBuildOnly() {
+		Add<AsyncManager>();
+		GameObject Prefab<T>(string name) where T : Component { var p = Add<T>(name).gameObject; p.SetActive(false); return p; }
+		var list = Add<GridPanelBase>();
+		list.GridList = new GameObject("GridList");
+		list.GridList.transform.SetParent(list.transform, false);
+		list.RowPrefab = Prefab<GridRowBase<RowDataBase>>("Row");
+		list.PrefixPrefab = new[] { Prefab<Text>("Prefix") };
+		list.SuffixPrefab = new[] { Prefab<Text>("Suffix") };
+		list.UseIndicator = true;
+		list.GOIndicator = new GameObject("indicator");
+		int Count(string name) { return list.GridList.transform.Cast<Transform>().Count(t => t.name == name + "(Clone)"); }
+
+		list.GridList.SetActive(false);
+		list.SetSample();
+		Run(0.5f);
+		Assert.False(list.GOIndicator.activeSelf);
+		Assert.Equal(new[] { 1, 0, 1 }, new[] { Count("Prefix"), Count("Row"), Count("Suffix") });
+
+		list.GridList.SetActive(true);
+		list.SetSample();
+		list.SetSample();
+		Run(0.5f);
+		Assert.Equal(new[] { 1, 3, 1 }, new[] { Count("Prefix"), Count("Row"), Count("Suffix") });
 	}
 
 	[Fact]
@@ -212,6 +253,12 @@ public class SmallPartsTests {
 		Assert.Equal("ATK +3", row.LblBody.text);
 		row.OnPointerClick(new PointerEventData());
 		Assert.Equal("<color=#FB0>ATK</color>\nAttack", dialog.LblBody.text);
+
+		var news = Add<NewsPrefabRowManager>();
+		news.URLEn = "http://127.0.0.1/about";
+		news.CheckOpenURL = false;
+		news.OpenURL();
+		Assert.Equal("http://127.0.0.1/about", Engine.OpenedUrls.Single());
 
 		var stone = Add<GridPurchaseStoneRow>();
 		stone.LblBody = Child<Text>(stone, "body");
@@ -229,6 +276,13 @@ public class SmallPartsTests {
 		drag.OnDrag(new PointerEventData { delta = new Vector2(12, -4) });
 		Run(0.1f);
 		Assert.Equal(new Vector3(12, -4, 0), drag.transform.localPosition);
+
+		var handle = Add<uTools.uDragObject>("handle");
+		handle.target = (RectTransform)new GameObject("window").transform;
+		handle.OnDrag(new PointerEventData { delta = new Vector2(5, 7) });
+		Run(0.1f);
+		Assert.Equal(new Vector3(5, 7, 0), handle.target.localPosition);
+		Assert.Equal(new Vector3(0, 0, 0), handle.transform.localPosition);
 	}
 
 	[Fact]

@@ -39,7 +39,7 @@ namespace uTools
 
             // Each drag event tweens from the current local position by the raw pointer delta over
             // 0.02 s, instead of setting the position directly.
-            uTweenPosition.Begin(this.gameObject, beginPos, endPos, 0.02f);
+            uTweenPosition.Begin(cacheTarget.gameObject, beginPos, endPos, 0.02f);
         }
     }
 

@@ -54,6 +54,10 @@ namespace HutongGames.PlayMaker.Actions
 			
 			// The path is relative to the owner's transform, e.g. root/upper_body/left_shoulder.
 			var mix = go.transform.Find(transform.Value);
+			// A path that names no child adds nothing.
+			if (mix == null) {
+				return;
+			}
 			anim.AddMixingTransform(mix, recursive.Value);
 		}
 	}
