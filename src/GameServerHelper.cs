@@ -270,6 +270,14 @@ public class GameServerHelper
 		DebugHelper.L(www.url + " " + JsonMapper.ToJson(PostData), "GameServerHelper WWW Created");
 		return www;
 	}
+	// A body that is not JSON (an error page) reads as no result.
+	static GameServerResult ToResult(string text) {
+		try {
+			return JsonMapper.ToObject<GameServerResult>(text);
+		} catch (JsonException) {
+			return null;
+		}
+	}
 	static IEnumerator SendWWW(WWW w,Events.UnityAction<bool> OnEnd) {
 		while (!w.isDone && String.IsNullOrEmpty (w.error)) {
 			OnProgress.Invoke ((double)w.progress);
@@ -280,7 +288,7 @@ public class GameServerHelper
 			DebugHelper.L(w.text, "GameServerHelper WWW Result");
 
 			//ゲームサーバーから送られてきたセッションが切れたエラーを処理
-			var result = JsonMapper.ToObject<GameServerResult>(w.text);
+			var result = ToResult(w.text);
 			if(result != null && result.code == "401"){
 				OnSessionDisconnected.Invoke();
 			}else{
@@ -290,7 +298,7 @@ public class GameServerHelper
 		} else {
 			DebugHelper.L(w.url, "GameServerHelper WWW Success!");
 
-			var res = JsonMapper.ToObject<GameServerResult>(w.text);
+			var res = ToResult(w.text);
 
 			DebugHelper.L ("SendWWW res.code " + (res != null ? res.code : null));
 
@@ -318,7 +326,7 @@ public class GameServerHelper
 			DebugHelper.W(w.url + "\n" + w.error, "GameServerHelper WWW Error!");
 			DebugHelper.L(w.text, "GameServerHelper WWW Result");
 
-			var result = JsonMapper.ToObject<GameServerResult>(w.text);
+			var result = ToResult(w.text);
 			if(result == null){
 				OnEnd.Invoke(false, null);
 				yield break;
@@ -377,7 +385,7 @@ public class GameServerHelper
 					DebugHelper.W(exp.HelpLink, "GameServerHelper For Stock SendWWW Converting Error!");
 				}
 
-				var result = JsonMapper.ToObject<GameServerResult>(w.text);
+				var result = ToResult(w.text);
 				if(result != null && result.code == "401"){
 					OnSessionDisconnected.Invoke();
 				}else if(OnEnd != null){
@@ -396,7 +404,7 @@ public class GameServerHelper
 			DebugHelper.W(w.url + "\n" + w.error, "GameServerHelper WWW Error!");
 			DebugHelper.L(w.text, "GameServerHelper WWW Result");
 
-			var result = JsonMapper.ToObject<GameServerResult>(w.text);
+			var result = ToResult(w.text);
 			if(result == null){
 				OnEnd.Invoke(false, null);
 				yield break;
@@ -434,7 +442,7 @@ public class GameServerHelper
 				}
 			} catch (Exception e) {
 				DebugHelper.W(e.ToString(), "GameServerHelper For Score SendWWW Converting Error!");
-				var result = JsonMapper.ToObject<GameServerResult>(w.text);
+				var result = ToResult(w.text);
 				if(result != null && result.code == "401"){
 					OnSessionDisconnected.Invoke();
 				}else{
@@ -454,7 +462,7 @@ public class GameServerHelper
 			DebugHelper.W(w.url + "\n" + w.error, "GameServerHelper WWW Error!");
 			DebugHelper.L(w.text, "GameServerHelper WWW Result");
 
-			var result = JsonMapper.ToObject<GameServerResult>(w.text);
+			var result = ToResult(w.text);
 			if(result == null){
 				OnEnd.Invoke(false, 0, 0, null);
 				yield break;
@@ -489,7 +497,7 @@ public class GameServerHelper
 				}
 			} catch (Exception e) {
 				DebugHelper.W(e.ToString(), "GameServerHelper For Score SendWWW Converting Error!");
-				var result = JsonMapper.ToObject<GameServerResult>(w.text);
+				var result = ToResult(w.text);
 				if(result != null && result.code == "401"){
 					OnSessionDisconnected.Invoke();
 				}else{
@@ -510,7 +518,7 @@ public class GameServerHelper
 			DebugHelper.W(w.url + "\n" + w.error, "GameServerHelper WWW Error!");
 			DebugHelper.L(w.text, "GameServerHelper WWW Result");
 
-			var result = JsonMapper.ToObject<GameServerResult>(w.text);
+			var result = ToResult(w.text);
 			if(result == null){
 				OnEnd.Invoke(false, null);
 				yield break;
@@ -545,7 +553,7 @@ public class GameServerHelper
 				}
 			} catch (Exception e) {
 				DebugHelper.W(e.ToString(), "GameServerHelper For Score SendWWW Converting Error!");
-				var result = JsonMapper.ToObject<GameServerResult>(w.text);
+				var result = ToResult(w.text);
 				if(result != null && result.code == "401"){
 					OnSessionDisconnected.Invoke();
 				}else{
@@ -566,7 +574,7 @@ public class GameServerHelper
 			DebugHelper.W(w.url + "\n" + w.error, "GameServerHelper WWW Error!");
 			DebugHelper.L(w.text, "GameServerHelper WWW Result");
 
-			var result = JsonMapper.ToObject<GameServerResult>(w.text);
+			var result = ToResult(w.text);
 			if(result == null){
 				OnEnd.Invoke(false,0);
 				yield break;
@@ -605,7 +613,7 @@ public class GameServerHelper
 				}
 			} catch (Exception e) {
 				DebugHelper.W(e.ToString(), "GameServerHelper For Score SendWWW Converting Error!");
-				var result = JsonMapper.ToObject<GameServerResult>(w.text);
+				var result = ToResult(w.text);
 				if(result != null && result.code == "401"){
 					OnSessionDisconnected.Invoke();
 				}else{

@@ -279,6 +279,7 @@ public class EndpointManager : Singleton<EndpointManager> {
 
 	public static void PostScore( string OpenKey, string Category, double Score, string Detail, UnityAction<bool> OnEnd ) {
 		if ( !DeployManager.HasInternet ) {
+			AsyncManager.RunBoolReturn ( OnEnd, true );
 			return;
 		}
 		if ( !UserData.IsEnablePlatformLogin() ) {
@@ -637,7 +638,14 @@ public class NewsHeadlineManager : Singleton<NewsHeadlineManager> {
                 // With no resolver, external entities and DTDs named in the feed are never
                 // fetched.
                 xmlDoc.XmlResolver = null;
-                xmlDoc.LoadXml(w.text);
+                try {
+                    xmlDoc.LoadXml(w.text);
+                } catch (XmlException) {
+                    // A feed that is not XML ends as a failed download.
+                    LoadingManager.CloseLoading();
+                    AsyncManager.RunBoolReturn(OnEnd, false);
+                    yield break;
+                }
 					// At most NEWS_COUNT_MAX items are read, in feed order; a shorter feed stops
 					// early.
 					for (int i = 0; i < NEWS_COUNT_MAX; i++ ) {
@@ -646,6 +654,9 @@ public class NewsHeadlineManager : Singleton<NewsHeadlineManager> {
 						}
 
 					XmlNode node = xmlDoc.SelectNodes("rss/channel/item").Item(i);
+					// An item without a title, link or date is skipped.
+					if (node.SelectSingleNode("title") == null || node.SelectSingleNode("link") == null || node.SelectSingleNode("pubDate") == null)
+						continue;
 					// Items are added to the existing list, so loading again keeps the earlier
 					// entries.
 					StockedNews.Add(new RSSNews()

@@ -93,7 +93,13 @@ public class LoadUserManager2 : Singleton<LoadUserManager2> {
 		// バックアップ
 		GameServerHelper.PostStock (DeployManager.Values.StockServerLog, S.F ("{0}:backup:old:{1}", UserData.UserID, UserData.UserPS), UserData.UserID, "backup:old", json, DeployManager.ServerTime);
 		// Mapper
-		StoredUserData olddata = JsonMapper.ToObject<StoredUserData> (json);
+		StoredUserData olddata;
+		try {
+			olddata = JsonMapper.ToObject<StoredUserData> (json);
+		} catch (JsonException) {
+			ThisFsm.Fsm.Event (FSM_FAILED);
+			return;
+		}
 		// The old save is backed up to the log table before conversion, so a failed conversion
 		// still leaves a server copy.
 		StoredUserData2 newdata = UserData.ConvertUserDataTo2 (olddata);
@@ -131,9 +137,13 @@ public class LoadUserManager2 : Singleton<LoadUserManager2> {
 			ThisFsm.Fsm.Event (FSM_DONE);
 			return;
 		}
-		Singleton<UserData>.Instance.Data2 = JsonMapper.ToObject<StoredUserData2> (json);
-		// Only a parse that yields null is treated as a failure; SuccessLoadCurrent stays false
-		// and FinishAllLoad reports it.
+		try {
+			Singleton<UserData>.Instance.Data2 = JsonMapper.ToObject<StoredUserData2> (json);
+		} catch (JsonException) {
+			Singleton<UserData>.Instance.Data2 = null;
+		}
+		// A save that does not parse is treated as a failure; SuccessLoadCurrent stays false and
+		// FinishAllLoad reports it.
 		if (Singleton<UserData>.Instance.Data2 == null) {
 			SuccessLoadCurrent = false;
 			ThisFsm.Fsm.Event (FSM_FAILED);
@@ -163,6 +173,8 @@ public class LoadUserManager2 : Singleton<LoadUserManager2> {
 				ThisFsm.Fsm.Event (FSM_FAILED);
 				return;
 			}
+			ConnectUserID = string.Empty;
+			ConnectUserPS = string.Empty;
 			res[DeployManager.Values.StockServerStock].ForEach (delegate(RowDataForStock row) {
 				ConnectUserID = row.poster;
 				ConnectUserPS = row.body;

@@ -159,6 +159,7 @@ public class PlatformLoginManager : Singleton<PlatformLoginManager> {
 							}
 							
 							// Switch to the linked account only after the backup is stored.
+							string uid = UserData.UserID, ups = UserData.UserPS;
 							UserData.UserID = puid;
 							UserData.UserPS = pps;
 							UserData.DoEnablePlatformLogin();
@@ -166,6 +167,10 @@ public class PlatformLoginManager : Singleton<PlatformLoginManager> {
 							UserData.LoadServerAll((t2, udata) => {
 								if(!t2)
 								{
+									// The device goes back to its own account, unlinked.
+									UserData.UserID = uid;
+									UserData.UserPS = ups;
+									UserData.DisablePlatformLogin();
 									DeployManager.OpenErrorDialog("TTL-PLT-103", L.S("TEXT_ERROR_GET_DATA"));
 									
 									SetVisual();

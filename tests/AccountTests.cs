@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Text.Json.Nodes;
 using Xunit;
 
@@ -81,6 +83,15 @@ public class AccountTests {
 			Assert.Contains("New: " + a, screen);
 			Assert.Equal(a, run.Pref(Id));
 			Assert.Equal(a, (string)JsonNode.Parse(run.Pref(Save))["UserID"]);
+			// The link names an account with no data on the server: the device keeps its own, unlinked.
+			NewDevice(run);
+			var rows = run.ServerRows();
+			rows["stock"]["b2rpg2-stock"][PlatformRow]["poster"] = "NODATA01";
+			run.SetServerRows(rows);
+			screen = run.Play(Start, Close, "PlatformLoginManager.OnClickPlatform", Yes, "ConfirmManager.CloseDialog true");
+			Assert.Contains("Error code: TTL-PLT-103", screen);
+			Assert.NotEqual("NODATA01", run.Pref(Id));
+			Assert.Equal(0, (int)run.Prefs()["ints"]["PlatformLogin"]);
 		}
 	}
 
@@ -88,9 +99,14 @@ public class AccountTests {
 	public void ALinkedDeviceRestartsSignedInAndStaysLinked() {
 		using (var run = new GameRun()) {
 			run.Play(Start, Close, "PlatformLoginManager.OnClickPlatform", Yes);
-			var screen = run.Play(Start);
+			// Another device removes the link while this one is in the town; after a restart this one
+			// links again.
+			var unlink = "{\"b2rpg2-stock\":{\"del\":[{\"open_key\":\"" + PlatformRow + "\"}]}}";
+			var screen = run.Play(Start, (Action)(() => new HttpClient().PostAsync("http://127.0.0.1:" + run.Port + "/stock/post/",
+				new StringContent(unlink)).Result.Dispose()), "ControllerTown.OnClickRestartGame", Start);
 			Assert.Contains("Account/LblLinked: Linked with Google Play Games", screen);
 			Assert.Null(Stock(run)["platform:Android:0"]);
+			Assert.Equal(run.Pref(Id), (string)Stock(run)[PlatformRow]?["poster"]);
 		}
 	}
 

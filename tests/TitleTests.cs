@@ -11,7 +11,7 @@ public class TitleTests {
 	}
 
 	[Fact]
-	public void TheOnlineStartReachesTheTownWithTheSavedSoulstones() {
+	public void TheOnlineStartReachesTheTownWithTheSavedSoulstonesAndStopsOnACorruptSave() {
 		using (var run = new GameRun()) {
 			Assert.Contains("[scene town]", run.Play(Start));
 			var save = JsonNode.Parse(run.Pref(Save));
@@ -20,6 +20,21 @@ public class TitleTests {
 			var screen = run.Play(Start);
 			Assert.Contains("[scene town]", screen);
 			Assert.Contains("Header/SOULSTONE/LblBody: 150", screen);
+			run.SetPref(Save, "{\"UserID\":");
+			Assert.Contains("Error code: TTL-USR-001", run.Play(Start));
+			Assert.Equal("{\"UserID\":", run.Pref(Save));
+		}
+	}
+
+	[Fact]
+	public void AServerThatAnswersWithAPageThatIsNotJsonShowsTheServerError() {
+		// By the machine's name the web server answers its own error page (404, HTML); at the news
+		// feed's address every request gets the feed (200, XML).
+		foreach (var url in new[] { "http://localhost:{0}/", "http://127.0.0.1:{0}/rss?" }) {
+			using (var run = new GameRun()) {
+				run.Env["GAME_SERVER_URL"] = string.Format(url, run.Port);
+				Assert.Contains("Error code: TTL-SVR-002", run.Play(Start));
+			}
 		}
 	}
 
@@ -49,12 +64,18 @@ public class TitleTests {
 	}
 
 	[Fact]
-	public void AnOldSaveIsMigratedAtTheInitScene() {
+	public void AnOldSaveIsMigratedAtTheInitSceneAndACorruptOneIsReported() {
 		using (var run = new GameRun()) {
 			run.SetPref("VrDU6U0tEsKiCa38", "{\"UserID\":\"OLDUSER1\",\"Soulstone\":{\"paid\":0,\"gain\":77,\"used\":0},\"JobList\":[\"JOB00001\"]}");
 			var screen = run.Play(Start);
 			Assert.Equal("OLDUSER1", (string)JsonNode.Parse(run.Pref(Save))["UserID"]);
 			Assert.Contains("Header/SOULSTONE/LblBody: 77", screen);
+		}
+		using (var run = new GameRun()) {
+			run.SetPref("VrDU6U0tEsKiCa38", "{\"UserID\":");
+			var screen = run.Play(Start);
+			Assert.Contains("LblBody: Could not read the old save data.", screen);
+			Assert.Contains("[scene town]", screen);
 		}
 	}
 }

@@ -55,6 +55,8 @@ public class TownEntryTests {
 		using (var run = new GameRun()) {
 			var items = string.Concat(new[] { 1, 2 }.Select(i => "<item><title>Headline " + i + "</title><link>http://127.0.0.1:" + run.Port + "/news/" + i
 				+ "</link><pubDate>" + DateTime.UtcNow.AddDays(i).ToString("r") + "</pubDate></item>"));
+			// An item without a date is left out.
+			items += "<item><title>Headline 3</title><link>http://127.0.0.1:" + run.Port + "/news/3</link></item>";
 			run.SetServerConfig("rss.xml", "<rss version=\"2.0\"><channel><title>News</title>" + items + "</channel></rss>");
 			run.Play(Start, "PrefabDialogManager.CloseDialog");
 			EditSave(run, save => {});
@@ -66,6 +68,10 @@ public class TownEntryTests {
 			Assert.Contains("url: http://127.0.0.1:" + run.Port + "/news/2", screen);
 			Assert.Contains("NewsPrefabRowManager(Clone)/LblTitle: Headline 2", screen);
 			Assert.DoesNotContain("Headline", screen.Substring(screen.LastIndexOf("> screen")));
+			Assert.DoesNotContain("Headline 3", screen);
+			// A feed that is not XML: the start goes on without headlines.
+			run.SetServerConfig("rss.xml", "<html><body>Service unavailable");
+			Assert.Contains("[scene town]", run.Play(Start));
 		}
 	}
 }
