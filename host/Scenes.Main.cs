@@ -1,4 +1,4 @@
-// The main scene (a run, issue 8): ControllerMain with the room chooser, the battle panel holding
+// The main scene (a run): ControllerMain with the room chooser, the battle panel holding
 // BattleManager's battlers and skill lists and the enemy's cooldowns, and the header labels.
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The accounts (issue 4): in the town, the Play Games link button (PlatformLoginManager), the
+// The accounts: in the town, the Play Games link button (PlatformLoginManager), the
 // save-to-web button (NeedToSaveWebManager) and a label shown while linked (PlatformLoginEnabler);
 // on the title, the ID and password transfer dialog (ServerLoginManager, built by TitleAccounts).
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The town's actions (issue 6): the amulet and food shop, the chest buttons, the option dialog, the
+// The town's actions: the amulet and food shop, the chest buttons, the option dialog, the
 // receive dialog's close button and the grand menu's buttons with its recent list.
 using System;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Character creation (issue 7): panel 4's CharaCreationManager (ControllerTown.Creation) with its
+// Character creation: panel 4's CharaCreationManager (ControllerTown.Creation) with its
 // lines, dropdowns, grid pickers and the status list, as the scene holds them.
 using UnityEngine;
 using UnityEngine.UI;
