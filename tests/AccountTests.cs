@@ -5,7 +5,7 @@ using System.Net.Http;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// Issue 4: transfer by ID and password, Play Games link and unlink, save to the web by hand.
+// Transfer by ID and password, Play Games link and unlink, save to the web by hand.
 // A second device is the same home with its PlayerPrefs file removed (the server rows stay).
 public class AccountTests {
 	const string Start = "ControllerTitle.OnClickGameStart";

@@ -1,4 +1,4 @@
-// Character creation (issue 7): the cost is charged and the run starts; too few soulstones refuse.
+// Character creation: the cost is charged and the run starts; too few soulstones refuse.
 using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;

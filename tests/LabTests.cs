@@ -1,4 +1,4 @@
-// The labs (issue 9), from the start with a planted save: a remodel paid and kept, a part attached
+// The labs, from the start with a planted save: a remodel paid and kept, a part attached
 // then detached, a part developed, and the refusal for too little FoD.
 using System.Linq;
 using System.Text.Json.Nodes;

@@ -1,4 +1,4 @@
-// A run in the main scene (issue 8): a won battle and its rewards, a defeat ending the run, an escape,
+// A run in the main scene: a won battle and its rewards, a defeat ending the run, an escape,
 // a floor cleared, a roamer (an earlier run's corpse), a run taken up again (also after a kill), legendary arm
 // finds, a season boss room after its season, and the damage and cooldown rules. Each test plays on its own copy of data/ (the
 // rooms: always an enemy; the enemies as the test needs them).

@@ -1,4 +1,4 @@
-// Issue 6, the town's actions: panels, chests, the amulet and food shop, options, restart and exit,
+// The town's actions: panels, chests, the amulet and food shop, options, restart and exit,
 // notifications, the grand menu's buttons and the back key.
 using System;
 using System.Globalization;

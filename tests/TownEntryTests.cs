@@ -1,4 +1,4 @@
-// Issue 5, the town entry: headlines, gifts and mission rewards, each once.
+// The town entry: headlines, gifts and mission rewards, each once.
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
