@@ -275,7 +275,7 @@ public class BattleManager : Singleton<BattleManager>
 
 		if (penalFloor > 0)
 		{
-			GainedExp = (int)NumberHelper.Round(GainedExp * (100f - penalFloor) / 100.0);
+			GainedExp = NumberHelper.Round(GainedExp * (100f - penalFloor) / 100.0);
 		}
 
 		if (ebattler.IsBoss && cbattler.GetParamValue("BossBonus") > 0)
@@ -760,7 +760,7 @@ public class BattleManager : Singleton<BattleManager>
 						if (sp.ThisEffect().RarityRelated)
 						{
 							var ratio = chara.LuckedRangingValue(1, 5);
-							sp.value = (double)(sp.ThisEffect().DefaultValue * ratio);
+							sp.value = sp.ThisEffect().DefaultValue * ratio;
 						}
 					}
 				}
