@@ -723,7 +723,6 @@ public class CharaCreationManager : MonoBehaviour
 		cp.FreeKeys.Gain("QKxYrQ1k");
 		
 		StatusList.SetData(new StoredEquipData() { States = cp.CharaBattler.CurrentParamList });
-		cp = null;
 		
 		StatusList.gameObject.SetActive(true);
 	}
