@@ -110,8 +110,6 @@ public class LoadUserManager2 : Singleton<LoadUserManager2> {
 		// The user ID is taken from the converted data, so later server keys use the migrated
 		// account.
 		UserData.UserID = newdata.UserID;
-		olddata = null;
-		newdata = null;
 		ThisFsm.Fsm.Event (FSM_DONE);
 	}
 	public void OnErrorInInitRestore(){
@@ -236,22 +234,6 @@ public class LoadUserManager2 : Singleton<LoadUserManager2> {
 		return Social.localUser.id;
 	}
 	public void DoOverrideServerClientSaveData(){
-			EPDataForGetStock reqc = new EPDataForGetStock ();
-			string head = S.F ("{0}:{2}:{1}", UserData.UserID, UserData.UserPS, string.Empty);
-			List<string> list = new List<string>{
-				"soulstone",
-				"goldenshard",
-				"fod",
-				"sep",
-				"sset",
-				"fval",
-				"posskey",
-				"mission",
-				"analytics",
-				"labparts",
-				"charas",
-				"job",
-			};
 			// The linked account's sections replace this device's save; a failed load keeps this
 			// device's account.
 			string id = UserData.UserID, ps = UserData.UserPS;
