@@ -577,7 +577,6 @@ public class ControllerTitle : Singleton<ControllerTitle>
         if (!UserData.IsPurchaseUser() && DeployManager.IsMobile)
         {
             string adUnitId = L.S("KEY_ADMOB_AND_BANNER");
-            bannerView = null;
             bannerView = new BannerView(adUnitId, AdSize.Banner, AdPosition.Bottom);
             AdRequest request = new AdRequest.Builder().Build();
             bannerView.LoadAd(request);
@@ -606,8 +605,6 @@ public class ControllerTitle : Singleton<ControllerTitle>
             SendEventDoneFSM();
             return;
         }
-
-        var stockKey = DeployManager.Values.StockServerStock;
 
         GameServerHelper.GetScoreSelf(
             "ban",
