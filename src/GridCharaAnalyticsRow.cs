@@ -37,7 +37,7 @@ public class GridCharaAnalyticsRow : GridRowBase<GridCharaAnalyticsRow.RowDataJo
 		});
 		// Each listed dungeon counts twice, its normal clear and its "-Last" clear, so three
 		// dungeons with four clears give 4/6 = 66.67%. An empty dungeon list divides zero by zero.
-		float rate = (float)CaredNum / (float)(ds.Count*2);
+		float rate = (float)CaredNum / (ds.Count*2);
 		this.LblRate.text = rate.ToString("0.00%");
 		this.LblVersus.text = UserData.GetAnalyticsJobValue(this.ThisData.jobid, UserData.ANALYTICS_KEY.SCORE_VERSUS).ToString();
 	}
