@@ -664,25 +664,25 @@ public class ExMasterData : MasterData {
 			case "GainedSoulstone":
 				// This one is inverted: it passes only while the gained soulstones are still below
 				// the value.
-				double _gsso;
-				if(double.TryParse(prm1, CultureInfo.InvariantCulture, out _gsso)){
-					if(UserData.ThisData.Soulstone.gain >= _gsso){
+				double gainedLimit;
+				if(double.TryParse(prm1, CultureInfo.InvariantCulture, out gainedLimit)){
+					if(UserData.ThisData.Soulstone.gain >= gainedLimit){
 						return false;
 					}
 				}
 				break;
 			case "SumSS":
-				double _sss;
-				if(double.TryParse(prm1, CultureInfo.InvariantCulture, out _sss)){
-					if(UserData.ThisData.Soulstone.Current() < _sss){
+				double soulstoneNeed;
+				if(double.TryParse(prm1, CultureInfo.InvariantCulture, out soulstoneNeed)){
+					if(UserData.ThisData.Soulstone.Current() < soulstoneNeed){
 						return false;
 					}
 				}
 				break;
 			case "SumGS":
-				double _gss;
-				if(double.TryParse(prm1, CultureInfo.InvariantCulture, out _gss)){
-					if(UserData.ThisData.GoldenShard.Current() < _gss){
+				double goldShardNeed;
+				if(double.TryParse(prm1, CultureInfo.InvariantCulture, out goldShardNeed)){
+					if(UserData.ThisData.GoldenShard.Current() < goldShardNeed){
 						return false;
 					}
 				}
@@ -771,21 +771,21 @@ public class ExMasterData : MasterData {
 				}
 				break;
 			case "BargainNum":
-				double _bgnm;
-				if(double.TryParse(prm1, CultureInfo.InvariantCulture, out _bgnm)){
+				double bargainLimit;
+				if(double.TryParse(prm1, CultureInfo.InvariantCulture, out bargainLimit)){
 					// This passes only while the bargain stock is below the value, like the
 					// capacity checks further on.
-					if(UserData.BargainStockNum() >= _bgnm){
+					if(UserData.BargainStockNum() >= bargainLimit){
 						return false;
 					}
 				}
 				break;
 			case "FreeLab":
-				double frl;
-				if(double.TryParse(prm1, CultureInfo.InvariantCulture, out frl)){
+				double freeLab;
+				if(double.TryParse(prm1, CultureInfo.InvariantCulture, out freeLab)){
 					// A value above 0 requires the free lab to be enabled. A value of 0 or less
 					// requires it to be disabled.
-					if(UserData.EnableFreeLab() != frl > 0){
+					if(UserData.EnableFreeLab() != freeLab > 0){
 						return false;
 					}
 				}
@@ -809,17 +809,17 @@ public class ExMasterData : MasterData {
 				}
 				break;
 			case "CharaCapMax":
-				double ccpmax;
-				if(double.TryParse(prm1, CultureInfo.InvariantCulture, out ccpmax)){
-					if(UserData.CHARA_NUM_MAX >= ccpmax){
+				double charaCapMax;
+				if(double.TryParse(prm1, CultureInfo.InvariantCulture, out charaCapMax)){
+					if(UserData.CHARA_NUM_MAX >= charaCapMax){
 						return false;
 					}
 				}
 				break;
 			case "PartsCapMax":
-				double lbpmax;
-				if(double.TryParse(prm1, CultureInfo.InvariantCulture, out lbpmax)){
-					if(UserData.LAB_NUM_MAX >= lbpmax){
+				double partsCapMax;
+				if(double.TryParse(prm1, CultureInfo.InvariantCulture, out partsCapMax)){
+					if(UserData.LAB_NUM_MAX >= partsCapMax){
 						return false;
 					}
 				}
@@ -892,9 +892,9 @@ public class ExMasterData : MasterData {
 				if(action.Length > 7 && action.Substring(0,7) == "FreeFlg"){
 					var ss = action.Split(':');
 					var sk = ss.LastOrDefault();
-					var spn = 0d;
-					if(double.TryParse(prm1, CultureInfo.InvariantCulture, out spn)){
-						if(UserData.GetFreeValue(sk) <= spn){
+					var threshold = 0d;
+					if(double.TryParse(prm1, CultureInfo.InvariantCulture, out threshold)){
+						if(UserData.GetFreeValue(sk) <= threshold){
 							return false;
 						}
 					}
@@ -1067,10 +1067,10 @@ public class ExMasterData : MasterData {
 	/// number, so that field must hold a numeric string.
 	/// </summary>
 	public double CurrentPrice(){
-		var disc = Price != 0?Price:PriceAmount;
+		var price = Price != 0?Price:PriceAmount;
 		ExMasterData d = Discounts.Where(m => m.RewardType == this.ID && m.IsInCond() && m.IsActiveNow()).FirstOrDefault();
 		if(d == null){
-			return disc; 
+			return price; 
 		}else{
 			return double.Parse(d.RewardMasterID, CultureInfo.InvariantCulture);
 		}
@@ -1155,38 +1155,38 @@ public class ExMasterData : MasterData {
 		};
 	}
 	public ExMasterData Boss9F() {
-		var states = this.BossID.Split(',').ToList();
-		return Masters.GetByID(states.FirstOrDefault());
+		var ids = this.BossID.Split(',').ToList();
+		return Masters.GetByID(ids.FirstOrDefault());
 	}
 	/// <summary>
 	/// BossID is a comma list with one slot per boss floor. When a slot is missing, the last given
 	/// ID fills it, except on 10F, where the first ID is used.
 	/// </summary>
 	public ExMasterData Boss10F() {
-		var states = this.BossID.Split(',').ToList();
-		if(states.Count > 1){
-			return Masters.GetByID(states.Skip(1).FirstOrDefault());
+		var ids = this.BossID.Split(',').ToList();
+		if(ids.Count > 1){
+			return Masters.GetByID(ids.Skip(1).FirstOrDefault());
 		}else{
-			return Masters.GetByID(states.FirstOrDefault());
+			return Masters.GetByID(ids.FirstOrDefault());
 		}
 	}
 	/// <summary>
 	/// Two or fewer IDs fall back to the last one. For example, "a,b" gives b.
 	/// </summary>
 	public ExMasterData Boss25F() {
-		var states = this.BossID.Split(',').ToList();
-		if(states.Count > 2){
-			return Masters.GetByID(states.Skip(2).FirstOrDefault());
+		var ids = this.BossID.Split(',').ToList();
+		if(ids.Count > 2){
+			return Masters.GetByID(ids.Skip(2).FirstOrDefault());
 		}else{
-			return Masters.GetByID(states.LastOrDefault());
+			return Masters.GetByID(ids.LastOrDefault());
 		}
 	}
 	public ExMasterData Boss100F() {
-		var states = this.BossID.Split(',').ToList();
-		if(states.Count > 3){
-			return Masters.GetByID(states.Skip(3).FirstOrDefault());
+		var ids = this.BossID.Split(',').ToList();
+		if(ids.Count > 3){
+			return Masters.GetByID(ids.Skip(3).FirstOrDefault());
 		}else{
-			return Masters.GetByID(states.LastOrDefault());
+			return Masters.GetByID(ids.LastOrDefault());
 		}
 	}
 	/// <summary>
@@ -1198,11 +1198,11 @@ public class ExMasterData : MasterData {
 	/// </summary>
 	public static StoredStateData GetNewRandomLabByDev(int level){
 		for(var k=0;k<4;k++){
-			var contains = (k + 1).ToString();
-			if(!UserData.ThisData.DevLabPartsStock.ContainsKey(contains)){
-				UserData.ThisData.DevLabPartsStock[contains] = new List<StoredStateData>();
+			var key = (k + 1).ToString();
+			if(!UserData.ThisData.DevLabPartsStock.ContainsKey(key)){
+				UserData.ThisData.DevLabPartsStock[key] = new List<StoredStateData>();
 			}
-			while(UserData.ThisData.DevLabPartsStock[contains].Count < 10){
+			while(UserData.ThisData.DevLabPartsStock[key].Count < 10){
 				var thislv = k+1;
 				// Each loop keeps going while the dice roll stays under 10, so a rise of n steps
 				// has odds of 0.1^n. The fall loop runs after it, so the two can cancel out.
@@ -1217,7 +1217,7 @@ public class ExMasterData : MasterData {
 				var selected = Masters.GetOneByCond("lab",l => {
 					return (l.AllowPop && l.Rarity == thislv);
 				});
-				UserData.ThisData.DevLabPartsStock[contains].Add(new StoredStateData(){
+				UserData.ThisData.DevLabPartsStock[key].Add(new StoredStateData(){
 					ParamKey = selected.ParamKey,
 					EffectID = GetParamByKey(selected.ParamKey).ID,
 					value = selected.DefaultValue
@@ -1234,9 +1234,9 @@ public class ExMasterData : MasterData {
 		// Rank works as a threshold out of 100000. A gift can only be picked when its Rank is
 		// above the roll, so Rank 30000 passes about 30% of rolls. When nothing passes, the result
 		// comes from GetOneByCond on an empty match.
-		var pow = UnityEngine.Random.Range(0,100000);
+		var roll = UnityEngine.Random.Range(0,100000);
 		return Masters.GetOneByCond("adsgift",g => {
-			return g.IsInCond() && g.IsActiveNow() && g.Rank > pow;
+			return g.IsInCond() && g.IsActiveNow() && g.Rank > roll;
 		});
 	}
 	public string GetFoodDesc(){
