@@ -225,8 +225,7 @@ public class TownLabManager : MonoBehaviour {
 		var jobs = Masters.GetAll("job");
 		// The dropdown index is the position in the job master list, matching how OnEnable filled
 		// the options.
-		var ret = jobs.Skip(this.DDJobs.value).FirstOrDefault();
-		return ret;
+		return jobs.Skip(this.DDJobs.value).FirstOrDefault();
 	}
 
 	public void OpenConfirmLabResult(){
@@ -261,9 +260,9 @@ public class TownLabManager : MonoBehaviour {
 	/// </summary>
 	public static StoredStateData LabResultState(ExMasterData job){
 
-		int SD = (int)UserData.GetDiceFreeValue("LabDice");
+		int seed = (int)UserData.GetDiceFreeValue("LabDice");
 		// A stored seed makes the roll repeatable until ResetDiceFreeValue runs below.
-		var rnd = new System.Random(SD);
+		var rnd = new System.Random(seed);
 		var JobCategorys = new List<int>(){
 			job.JobCategory
 		};
