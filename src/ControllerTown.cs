@@ -105,8 +105,8 @@ public class ControllerTown : Singleton<ControllerTown> {
             // returns a prefab. If it does not, the menu is left unchanged.
             AssetBundleManager.GetAsset<GameObject>("prefab", "BtnSeason-" + evt.ID, (t, prefab) => {
                 if (t && prefab != null) {
-                    GameObject newtown = GOHelper.AddUnpooledUI(prefab, TFGrandMenu);
-                    newtown.transform.SetAsFirstSibling();
+                    GameObject button = GOHelper.AddUnpooledUI(prefab, TFGrandMenu);
+                    button.transform.SetAsFirstSibling();
                 }
             });
         }
@@ -551,8 +551,8 @@ public class ControllerTown : Singleton<ControllerTown> {
 
         // The integer overload of Random.Range excludes the upper bound, so the index always falls
         // within 0..Count-1.
-        ExMasterData unrand = amupools[UnityEngine.Random.Range(0, amupools.Count)];
-        if(unrand == null) {
+        ExMasterData amulet = amupools[UnityEngine.Random.Range(0, amupools.Count)];
+        if(amulet == null) {
             DialogManager.OpenDialog(L.S("TEXT_NO_EARN_AMULET"), L.S("WORD_CLOSE"), null);
             return;
         }
@@ -569,28 +569,28 @@ public class ControllerTown : Singleton<ControllerTown> {
         bool Doubled = false;
 
         //重複アミュだったら換金して表示する
-        if (Singleton<UserData>.Instance.HasAmulet(unrand.ID)) {
-            UserData.GainSoulstone(unrand.SellPrice);
+        if (Singleton<UserData>.Instance.HasAmulet(amulet.ID)) {
+            UserData.GainSoulstone(amulet.SellPrice);
             Doubled = true;
         }
         //ドロップしていないアミュなら得て表示する
-        else Singleton<UserData>.Instance.AddNewAmulet(unrand.ID);
+        else Singleton<UserData>.Instance.AddNewAmulet(amulet.ID);
 
         UserData.SaveDataImmediately();
 
         FadeManager.BlackFadeInOut (() => {
 			Rotater.OpenPanel (3);	
-			LblTitleBuyAmulet.text = L.S("TEXT_GAINED_AMULET_BODY", unrand.DispName);
-            TextureManager.SetSpriteImage(ImgAmulet, "IconAtlas", unrand.DispImage, Color.white);
+			LblTitleBuyAmulet.text = L.S("TEXT_GAINED_AMULET_BODY", amulet.DispName);
+            TextureManager.SetSpriteImage(ImgAmulet, "IconAtlas", amulet.DispImage, Color.white);
             if(Doubled) {
-                LblTitleBuyAmulet.text += L.S("TEXT_GAINED_SAME", unrand.SellPrice.ToString());
+                LblTitleBuyAmulet.text += L.S("TEXT_GAINED_SAME", amulet.SellPrice.ToString());
                 //表示内容を更新
                 LblHeaderSoulstone.SetValues();
             }
 			//アミュレットの詳細を決める
-			LblNameBuyAmulet.text = unrand.DispName;
-			LblCooldownBuyAmulet.text = L.S ("WORD_NUMED_TURNS", unrand.Cooldown.ToString());
-			LblBodyBuyAmulet.text = unrand.DispDesc;
+			LblNameBuyAmulet.text = amulet.DispName;
+			LblCooldownBuyAmulet.text = L.S ("WORD_NUMED_TURNS", amulet.Cooldown.ToString());
+			LblBodyBuyAmulet.text = amulet.DispDesc;
 		});
 	}
 
