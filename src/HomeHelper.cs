@@ -125,13 +125,13 @@ public class DictListManager : GridPanelBase {
         foreach (ExMasterData item in ExMasterData.GetDictEnemyList())
         {
             List<string> ss = new List<string>();
-            foreach (ExMasterData kEs in item.PossSkillData())
+            foreach (ExMasterData skill in item.PossSkillData())
             {
                 // A skill name can appear more than once in the enemy's skill list; each is listed
                 // only once, then sorted so the text is stable.
-                if (ss.Contains(kEs.ObsName) == false)
+                if (ss.Contains(skill.ObsName) == false)
                 {
-                    ss.Add(kEs.ObsName);
+                    ss.Add(skill.ObsName);
                 }      
                 
             }
@@ -194,7 +194,7 @@ public class DictListManager : GridPanelBase {
 		});
 		// OpenedNum is counted before the six blank rows are appended, so the ratio covers only
 		// real entries; 3 opened of 12 rows shows "25.00%".
-		LblPercent.text = ( ( float ) OpenedNum / ( float ) GridRows.Count ).ToString ( "0.00%" );
+		LblPercent.text = ( ( float ) OpenedNum / GridRows.Count ).ToString ( "0.00%" );
 
 		// The blank rows come after the rate is computed so they do not dilute it; they appear as
 		// trailing empty cells at the end of the grid.
