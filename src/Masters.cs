@@ -31,7 +31,7 @@ public class Masters : Singleton<Masters>{
 				AsyncManager.RunBoolReturn(OnEnd,false);
 				return;
 			}
-			GameObject prefab = Resources.Load<GameObject>("Prefabs/Masters/Master" + key);
+			Resources.Load<GameObject>("Prefabs/Masters/Master" + key);
 			foreach (ExMasterData mas in ta.GetMasterList()) {
 				// マスター判定用の種類をセット
 				mas.MasterType = key;
@@ -83,7 +83,7 @@ public class Masters : Singleton<Masters>{
 	public static ExMasterData GetFirst(string table, bool shuffle = false){
 		return Singleton<Masters> .Instance.AllMasterList
 			.Where (m => m.MasterType == table)
-			.OrderBy (m => shuffle ? UnityEngine.Random.Range(0,100) : (double)m.Order )
+			.OrderBy (m => shuffle ? UnityEngine.Random.Range(0,100) : m.Order )
 			.FirstOrDefault ();
 	}
 
@@ -92,13 +92,12 @@ public class Masters : Singleton<Masters>{
 	{
 		MasterData[] array = Singleton<Masters> .Instance.AllMasterList
 			.Where (m => m.MasterType == table)
-			.OrderBy (m => (double)m.Order)
+			.OrderBy (m => m.Order)
 			.ToArray ();
 		List<ExMasterData> list = new List<ExMasterData> ();
 		foreach (ExMasterData master in array) {
 			list.Add (master);
 		}
-		array = null;
 		return list;
 	}
 
@@ -120,7 +119,6 @@ public class Masters : Singleton<Masters>{
 		foreach (ExMasterData master in array) {
 			list.Add (master);
 		}
-		array = null;
 		return list;
 	}
 	
