@@ -26,7 +26,7 @@ public class PrefabDialogManager : Singleton<PrefabDialogManager> {
 				Instance.CloseDialog();
 				return;
 			}
-			GameObject go = pf.AddUnpooledUI(Instance.TFGrid);
+			pf.AddUnpooledUI(Instance.TFGrid);
 		};
 		AssetBundleManager.GetAsset<GameObject>("prefab", prefab, acs);
 	}

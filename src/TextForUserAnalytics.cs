@@ -117,7 +117,7 @@ public class TextForUserAnalytics : MonoBehaviour {
 				comp = Singleton<UserData>.Instance.GainedJob().Count;
 				break;
 			}
-			per = (float)comp / (float)all * 100f;
+			per = (float)comp / all * 100f;
 			st = S.F("{0}/{1} ({2}%)", new string[] { comp.ToString(), all.ToString(), per.ToString("0.0") });
 		}
 

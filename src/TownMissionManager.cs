@@ -24,7 +24,7 @@ public class TownMissionManager : GridPanelBase
         if (GOEventPoint != null)
             GOEventPoint.SetActive(on);
 
-        var current = ExMasterData.RecentSeasonEvent();
+        ExMasterData.RecentSeasonEvent();
         LblHeaderSoulstone.SetValues();
     }
 
